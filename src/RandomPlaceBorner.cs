@@ -1,0 +1,67 @@
+using TDSTK;
+using UnityEngine;
+
+public class RandomPlaceBorner : MonoBehaviour {
+
+    Transform[] points;
+
+    static RandomPlaceBorner instance = null;
+    void Awake() {
+        instance = this;
+        points = GetComponentsInChildren<Transform>();
+    }
+
+
+    void shiftRandomPosition() {
+        Transform tran = GameManager.getInstance().localPlayer.transform;
+        shiftRandomPosition(tran);
+    }
+
+
+    void shiftRandomPosition(Transform tr) {
+        Transform target = getRandomTransform();
+        tr.position = target.position;
+    }
+
+    public Transform getRandomTransform() {
+        return points[Random.Range(0, points.Length)];
+    }
+
+
+
+    public static void shift() {
+        instance.shiftRandomPosition();
+    }
+
+    internal Transform getNearPoint(Vector3 position) {
+        Transform nearPoint = null;
+        float temp = float.MaxValue;
+        foreach (Transform p in points) {
+            float f = Vector3.Distance(p.position, position);
+            if (f < temp) {
+                nearPoint = p;
+                temp = f;
+            }
+        }
+        return nearPoint;
+    }
+
+
+    internal Transform getFarPoint(Vector3 position) {
+        Transform nearPoint = null;
+        float temp = 0;
+        foreach (Transform p in points) {
+            float f = Vector3.Distance(p.position, position);
+            if (f > temp) {
+                nearPoint = p;
+                temp = f;
+            }
+        }
+        return nearPoint;
+    }
+
+
+    public static RandomPlaceBorner getInstance() {
+        return instance;
+    }
+}
