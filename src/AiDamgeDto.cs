@@ -1,4 +1,3 @@
-using BuffAndConnect;
 using RFNEet;
 using TDSTK;
 

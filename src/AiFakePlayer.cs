@@ -1,9 +1,7 @@
 using System;
-using BuffAndConnect;
 using RFNEet;
 using TDSTK;
 using UnityEngine;
-using MySelfExpansionMethod;
 
 /// <summary>
 /// Computer-run player. The owner decides moves and fire and posts them; other clients apply them

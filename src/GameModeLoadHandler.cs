@@ -1,6 +1,5 @@
 using UnityEngine;
 using TDSTK;
-using BuffAndConnect;
 
 /// <summary>
 /// ModeConfigs asks the first loader it finds for the mode. With no loader in the scene, its

@@ -130,6 +130,14 @@ public class GlobalMethod {
         return true;
     }
 
+    public static T getComponentByName<T>(GameObject root, string name) where T : Component {
+        foreach (Transform t in root.GetComponentsInChildren<Transform>(true)) {
+            if (t.name == name)
+                return t.GetComponent<T>();
+        }
+        return null;
+    }
+
     public static string getNickname(TDSTK.UnitPlayer up) {
         TDSTK.UnitType type = TDSTK.TDSUtility.getUnitType(up);
         if (type == TDSTK.UnitType.SelfPlayer)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MySelfExpansionMethod;
 
 [System.Serializable]
 public class InputSetting

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using BuffAndConnect;
-using MySelfExpansionMethod;
 using TDSTK;
 /// <summary>
 /// Picks one input component per match from the local player's current weapon and adds it to this

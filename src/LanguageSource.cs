@@ -15,7 +15,7 @@ public class LanguageSource : MonoBehaviour {
                 case Language.Taiwan:
                     return tw;
                 case Language.CN:
-                    return eng;
+                    return cn;
                 case Language.English:
                     return eng;
             }

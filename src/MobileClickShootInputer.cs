@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TDSTK;
-using MySelfExpansionMethod;
 using System.Collections.Generic;
 using System;
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TDSTK;
-using MySelfExpansionMethod;
 using System;
 /// <summary>
 /// Twin-stick input: Joystick1 moves the player, and Joystick2 aims and fires while it is dragged.

@@ -3,7 +3,7 @@ using System.Collections;
 using TDSTK;
 using UnityEngine.UI;
 using System;
-using BuffAndConnect;
+using static BuffAndConnect;
 
 /// <summary>
 /// Mobile session glue: banner removal, a periodic full-screen ad, fallback to offline mode, and

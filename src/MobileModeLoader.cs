@@ -1,6 +1,5 @@
 using UnityEngine;
 using TDSTK;
-using BuffAndConnect;
 
 /// <summary>
 /// Persists the mode in PlayerPrefs. An unset key yields the GameMode with value 0.

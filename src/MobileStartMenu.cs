@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GUIAnimSystem;
-using BuffAndConnect;
 
 public class MobileStartMenu : MonoBehaviour
 {

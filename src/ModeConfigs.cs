@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TDSTK;
 using System;
-using BuffAndConnect;
 
 [Serializable]
 public class GameModeConfig{

@@ -40,7 +40,7 @@ public class Pos
 	/// </summary>
 	/// <returns>The vector3.</returns>
 	/// <param name="org3dY">Org3d y.</param>
-	public Vector3 toVector3 (float org3dY)
+	public Vector3 toVector3 (float org3dY = 0)
 	{//Y is unchange
 		// Height comes from the caller, so (3, 5) with org3dY 1 gives (3, 1, 5).
 		Vector3 v = new Vector3 (this.x, org3dY, this.y);

@@ -1,0 +1,7 @@
+/// <summary>
+/// OnlineIO plays over the server; Single plays locally.
+/// </summary>
+public enum GameMode
+{
+    OnlineIO, Single
+}
