@@ -50,7 +50,7 @@ public class LocalTank : LocalObject
         ltfp = new LocalTankFirePoster(this);
         killExpHandler = new KillExpHandler(up, this);
         up.moveCb += ltmp.onMove;
-        up.stopMoveCb = ltmp.onStopMove;
+        up.stopMoveCb += ltmp.onStopMove;
         up.addOnEffectFunc(onEffectFunc);
         up.fireCb = ltfp;
         up.switchWeaponCb += onSwitchWeapon;

@@ -11,7 +11,8 @@ namespace TDSTK
     public static class TDSUtility
     {
         // Players by their flags; other units (and no unit) are Ai, or AiFriend on the player layer.
-        public static UnitType getUnitType(Unit u)
+        // Called on a unit as u.getUnitType(), also on a null killer.
+        public static UnitType getUnitType(this Unit u)
         {
             var p = u as UnitPlayer;
             if (p != null) return p.playerSelf ? UnitType.SelfPlayer : p.aiControllered ? UnitType.FakePlayer : UnitType.OpponentPlayer;
@@ -53,7 +54,6 @@ namespace TDSTK
         public void addOnEffectFunc(Func<Effect, bool> f) { effectFuncs.Add(f); }
         public void SetDestroyCallback(Action<Unit> cb) { destroyCbs.Add(cb); }
         public bool IsDestroyed() { return destroyed; }
-        public UnitType getUnitType() { return TDSUtility.getUnitType(this); }
 
         public void ApplyEffect(Effect e) { applyEffect(e, null); }
 
@@ -146,7 +146,7 @@ namespace TDSTK
             if (kp != null && kp.onKillOneCb != null) kp.onKillOneCb(this);
             var spawner = FindObjectOfType<CollectibleSpawner>();
             if (spawner != null) spawner.drop(this);
-            if (getUnitType() == UnitType.SelfPlayer) GameControl.gameOver();
+            if (this.getUnitType() == UnitType.SelfPlayer) GameControl.gameOver();
             gameObject.SetActive(false);
         }
     }
