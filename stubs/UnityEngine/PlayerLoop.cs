@@ -73,11 +73,11 @@ namespace UnityEngine
             if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadScene(s); }
         }
 
+        // The main thread is the one that drives the frames (a test may run on another thread each time).
         static void Install()
         {
-            if (context != null) return;
-            context = new MainContext();
-            SynchronizationContext.SetSynchronizationContext(context);
+            if (context == null) context = new MainContext();
+            if (SynchronizationContext.Current != context) SynchronizationContext.SetSynchronizationContext(context);
         }
 
         sealed class MainContext : SynchronizationContext
