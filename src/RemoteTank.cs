@@ -27,7 +27,6 @@ public class RemoteTank : RemoteObject {
         gameObject.name = "RemoteTank";
         Destroy(GetComponent<PortableAiSpaw>());
         killNumShower = gameObject.AddComponent<KillNumShower>();
-        killNumShower.init(up, nickname, (i, dn, s, p) => { p(); });
     }
 
 
@@ -160,6 +159,7 @@ public class RemoteTank : RemoteObject {
 
     internal void init(TankDto d) {
         nickname = d.name;
+        killNumShower.init(up, nickname, (i, dn, s, p) => { p(); });
         transform.position = d.pos.toVector3(transform.position.y);
         score = d.score;
         up.SwitchWeapon(d.weapon);

@@ -14,8 +14,9 @@ public class ETCJoystick : MonoBehaviour
     public ETCAxis axisY = new ETCAxis();
     public bool isOnDrag;
     public bool focused = true;
-    // The finger holding the stick: held sticks are counted first by GetTouchCount, so 0; -1 when free.
+    // The finger holding the stick: its index among the held fingers (Input's touches); -1 when free.
     public int pointId = -1;
+    Vector2 finger;
     // Whether a touch starting at this screen point may take the stick. The host's stick has no
     // touch point, so drag does not ask it.
     public Func<Vector2, bool> onCustomEnable;
@@ -24,26 +25,33 @@ public class ETCJoystick : MonoBehaviour
     {
         axisX.axisValue = x;
         axisY.axisValue = y;
+        if (!isOnDrag)
+        {
+            // The finger rests on the stick's own screen point.
+            finger = transform.position;
+            Input.held.Add(finger);
+            pointId = Input.held.Count - 1;
+        }
         isOnDrag = true;
-        pointId = 0;
     }
 
     public void release()
     {
         axisX.axisValue = 0;
         axisY.axisValue = 0;
+        if (isOnDrag) Input.held.Remove(finger);
         isOnDrag = false;
         pointId = -1;
+    }
+
+    void OnDestroy()
+    {
+        release();
     }
 
     // Fingers on the screen: each held stick, and the mouse in the frame its button goes up.
     public static int GetTouchCount()
     {
-        int n = Input.GetMouseButtonUp(0) ? 1 : 0;
-        foreach (var j in FindObjectsOfType<ETCJoystick>())
-        {
-            if (j.isOnDrag) n++;
-        }
-        return n;
+        return Input.touchCount > 0 ? Input.touchCount : Input.GetMouseButtonUp(0) ? 1 : 0;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for GUI Animator's GAui (a UI animation package): no animation, moving in shows the
-// object (and every child for SelfAndChildren/Both), moving out hides it.
+// object (and its child GAui elements for SelfAndChildren/Both), moving out hides it.
 using UnityEngine;
 
 public class GAui : MonoBehaviour
@@ -9,9 +9,9 @@ public class GAui : MonoBehaviour
         gameObject.SetActive(true);
         if (how != GUIAnimSystem.eGUIMove.Self)
         {
-            foreach (Transform t in GetComponentsInChildren<Transform>(true))
+            foreach (GAui g in GetComponentsInChildren<GAui>(true))
             {
-                t.gameObject.SetActive(true);
+                g.gameObject.SetActive(true);
             }
         }
     }

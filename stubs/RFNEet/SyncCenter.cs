@@ -126,6 +126,7 @@ namespace RFNEet
         {
             if (closing) return;
             closing = true;
+            Debug.Log("sync closed: " + (local ? "local room " : wsUrl + " ") + roomId);
             if (ws == null) return;
             await sending;
             try

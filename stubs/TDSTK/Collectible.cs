@@ -22,7 +22,8 @@ namespace TDSTK
 
         void OnEnable() { inside.Clear(); }
 
-        // A touch counts when a unit comes within the radius, as a trigger's enter does.
+        // A touch counts when a unit with an enabled collider comes within the radius, as a trigger's
+        // enter does.
         void Update()
         {
             foreach (var u in FindObjectsOfType<Unit>())
@@ -31,7 +32,8 @@ namespace TDSTK
                 var d = u.transform.position - transform.position;
                 d.y = 0;
                 var go = u.gameObject;
-                if (u.IsDestroyed() || d.magnitude > radius) inside.Remove(go);
+                var c = u.GetComponent<Collider>();
+                if (u.IsDestroyed() || c == null || !c.enabled || d.magnitude > radius) inside.Remove(go);
                 else if (inside.Add(go) && (triggerFiliter == null || !triggerFiliter(go)))
                 {
                     if (onTouchEnter != null) onTouchEnter(go);

@@ -47,8 +47,11 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         static bool mouseUp;
         public static Vector3 mousePosition { get; private set; }
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => new Touch { position = mousePosition };
+        // Fingers held on the screen (Easy Touch's sticks), in the order they went down; a tap is one
+        // more finger in the frame its button goes up.
+        internal static readonly List<Vector2> held = new List<Vector2>();
+        public static int touchCount => held.Count == 0 ? 0 : held.Count + (mouseUp ? 1 : 0);
+        public static Touch GetTouch(int index) => new Touch { position = index < held.Count ? held[index] : (Vector2)mousePosition };
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
         public static void SetKeyUp(KeyCode key) => keysUp.Add(key);
@@ -60,8 +63,10 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> prefs;
+        static string loadedPath;
         static string path => Environment.GetEnvironmentVariable("PLAYERPREFS") ?? "PlayerPrefs.json";
-        static Dictionary<string, object> P => prefs ??= File.Exists(path)
+        // Read once for each file named by PLAYERPREFS.
+        static Dictionary<string, object> P => prefs != null && loadedPath == path ? prefs : prefs = (loadedPath = path) != null && File.Exists(path)
             ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(path), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }) : new Dictionary<string, object>();
         public static bool HasKey(string key) => P.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => P.TryGetValue(key, out var v) && (v is int || v is long) ? Convert.ToInt32(v) : defaultValue;
@@ -164,8 +169,10 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         public static bool isSupported => true;
-        public static bool isInitialized { get; private set; }
-        public static void Initialize(string gameId, bool testMode) => isInitialized = true;
+        // Initialising takes a second of game time, as the ad service's start does; then ads are ready.
+        static float readyAt = -1;
+        public static bool isInitialized => readyAt >= 0 && Time.time >= readyAt;
+        public static void Initialize(string gameId, bool testMode) { if (readyAt < 0) readyAt = Time.time + 1; }
         public static bool IsReady(string placementId) => isInitialized;
         public static void Show(string placementId, ShowOptions showOptions = null)
         {
