@@ -51,7 +51,7 @@ static class Program
         return 0;
     }
 
-    static bool listening(string host, int port)
+    internal static bool listening(string host, int port)
     {
         try
         {
