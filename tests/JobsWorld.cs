@@ -162,6 +162,8 @@ public class JobsWorld : World
         Assert.Equal(1, record.mobilePlayTimes);
         Assert.DoesNotContain("interstitial ad shown", log);
         var old = gm;
+        // The button takes clicks once an ad is ready (the ad service needs a moment after its start).
+        Assert.True(until(() => find("RewardButton").GetComponent<Button>().enabled, 4));
         run("click RewardButton");
         Assert.Contains("Advertisement rewardedVideoZone", log);
         Assert.True(restarted(old));

@@ -12,7 +12,7 @@ public class RulesNet : RulesBase
         "{\"timestamp\":\"" + ts + "\",\"list\":[{\"roomId\":\"R" + count + "\",\"currentCount\":" + count + ",\"maxPlayerCount\":" + max + "}]}";
 
     // Score: round trip in seconds x 150, plus the best room's: above 80% full 10 a player, else
-    // its distance from half full; the room answers with the server's websocket address.
+    // its distance from half full; the chosen room gets the answering server's websocket address.
     [Theory]
     [InlineData(17, 170)]
     [InlineData(12, 2)]
@@ -20,11 +20,11 @@ public class RulesNet : RulesBase
     {
         load();
         var ua = new GameObject("Server").AddComponent<URestApi>();
-        (ua.host, ua.port) = ("10.0.0.5", 9000);
+        (ua.host, ua.port) = ("ping.test", 9000);
         var pb = new BuffAndConnect.PingBundle(ua);
         pb.correct(10.5f, rooms("10", players, 20));
         Assert.Equal(0.5f * 150 + roomScore, pb.score, 2);
-        Assert.Equal(("R" + players, "ws://10.0.0.5:9000/rfws"), (pb.bestRoom.roomId, pb.bestRoom.wsUrl));
+        Assert.Equal(("R" + players, "ws://ping.test:9000/rfws"), (pb.bestRoom.roomId, pb.bestRoom.wsUrl));
     }
 
     // connect pings every server and passes on the lowest score: an unanswered server and a crowded

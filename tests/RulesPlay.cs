@@ -54,7 +54,7 @@ public class RulesPlay : RulesBase
         var k = shower();
         for (int i = 0; i < 8; i++) k.kill("x");
         Assert.Equal(8, k.killNum);
-        Assert.Equal(6, attr.getValue(Damage) - attr.getValue(Damage, TBCAttr.ValueFilter.JustUserPlus));
+        Assert.Equal(6, attr.externalVal(Damage));
         frames(0.1f);
         Assert.Equal(new[] { "KillStreak6(Clone)" }, up.transform.children.Select(c => c.name).Where(n => n.StartsWith("KillStreak")));
     }
@@ -65,16 +65,17 @@ public class RulesPlay : RulesBase
     {
         var k = shower();
         k.setKillInfo(3, "x", 4);
-        Assert.Equal((3, 4f), (k.killNum, k.getTimeLeft()));
+        Assert.Equal(3, k.killNum);
+        Assert.Equal(4, k.getTimeLeft(), 3);
         frames(4.5f);
         Assert.Equal(0, k.killNum);
         k.setKillInfo(2, "x");
         Assert.Equal(15, k.getTimeLeft(), 3);
     }
 
-    // Dying unsafe in play costs half the level's span (level 4: 400 of exp 650, stepping down to
-    // level 3) and takes back the newest points down to level - 1; the record keeps the result.
-    // Dying safe costs nothing.
+    // Dying in play after a recent hit costs half the level's span (level 4 spans 600-1000: 650
+    // drops to 450, in level 3) and takes back the newest points down to level - 1, and the record
+    // keeps the result; dying safe (not hit for the countdown) costs nothing.
     [Theory]
     [InlineData(false, 450, 3, 1)]
     [InlineData(true, 650, 4, 2)]
@@ -140,7 +141,7 @@ public class RulesPlay : RulesBase
     {
         scene(quiet: false);
         var gm = GameManager.getInstance();
-        PlayerLoop.RunFrame(1f / 30);
+        PlayerLoop.RunFrame(1f / 30); // its first frame sets both clocks equal
         frames(1.3f);
         Assert.True(gm != null);
         frames(1f);

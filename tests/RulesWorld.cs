@@ -20,7 +20,6 @@ public abstract class RulesBase : IDisposable
 
     // The scene as the host builds it, woken but not started, on fresh prefs and record. quiet leaves
     // GameManager disabled, so frames run without its start-up ping and its speed-cheat check.
-
     protected static void load(int serverPort = 0, bool quiet = true)
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
@@ -77,12 +76,11 @@ public abstract class RulesBase : IDisposable
 sealed class FakeHttp : IDisposable
 {
     readonly HttpListener listener = new HttpListener();
-    public readonly int port;
+    public readonly int port = RulesBase.freePort();
     public readonly ConcurrentQueue<string> got = new ConcurrentQueue<string>();
 
     public FakeHttp(Func<Uri, (int, string)> reply)
     {
-        port = RulesBase.freePort();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
         Task.Run(async () =>

@@ -169,10 +169,10 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         public static bool isSupported => true;
-        // Initialising takes a second of game time, as the ad service's start does; then ads are ready.
+        // Initialising takes three seconds of game time, as the ad service's start does; then ads are ready.
         static float readyAt = -1;
         public static bool isInitialized => readyAt >= 0 && Time.time >= readyAt;
-        public static void Initialize(string gameId, bool testMode) { if (readyAt < 0) readyAt = Time.time + 1; }
+        public static void Initialize(string gameId, bool testMode) { if (readyAt < 0) readyAt = Time.time + 3; }
         public static bool IsReady(string placementId) => isInitialized;
         public static void Show(string placementId, ShowOptions showOptions = null)
         {
