@@ -15,7 +15,7 @@ public class AiFakePlayer:CommRemoteAi
     public Vector3 p = Vector3.zero;
     public float playerGotScoreProportion;
     Vector2 moveV = Vector2.zero;
-    bool shooting = false;
+    internal bool shooting = false;
     Quaternion rote = Quaternion.identity;
     internal FakePlayerInfo info;
     private FakePlayerDecider decider;

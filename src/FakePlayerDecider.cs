@@ -15,7 +15,6 @@ public class FakePlayerDecider : MonoBehaviour
     public float decideInterval = 0.5f;
     AiFakePlayer ai;
     UnitPlayer target;
-    bool shooting = false;
 
     internal void init(AiFakePlayer ai)
     {
@@ -65,11 +64,10 @@ public class FakePlayerDecider : MonoBehaviour
             aim.y = 0;
             ai.setFireCmd(true, Quaternion.LookRotation(aim));
         }
-        else if (shooting)
+        else if (ai.shooting)
         {
             ai.setFireCmd(false, ai.player().turretObj.rotation);
         }
-        shooting = inRange;
     }
 
     UnitPlayer drawTarget()

@@ -15,7 +15,7 @@ public class ETCJoystick : MonoBehaviour
     public bool isOnDrag;
     public bool focused = true;
     // The finger holding the stick: its index among the held fingers (Input's touches); -1 when free.
-    public int pointId = -1;
+    public int pointId => isOnDrag ? Input.held.IndexOf(finger) : -1;
     Vector2 finger;
     // Whether a touch starting at this screen point may take the stick. The host's stick has no
     // touch point, so drag does not ask it.
@@ -30,7 +30,6 @@ public class ETCJoystick : MonoBehaviour
             // The finger rests on the stick's own screen point.
             finger = transform.position;
             Input.held.Add(finger);
-            pointId = Input.held.Count - 1;
         }
         isOnDrag = true;
     }
@@ -41,7 +40,6 @@ public class ETCJoystick : MonoBehaviour
         axisY.axisValue = 0;
         if (isOnDrag) Input.held.Remove(finger);
         isOnDrag = false;
-        pointId = -1;
     }
 
     void OnDestroy()

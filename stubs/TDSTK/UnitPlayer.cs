@@ -155,10 +155,15 @@ namespace TDSTK
             var w = getCurrentWeapon();
             if (w.clip < 0)
             {
-                w.clip = weaponHandler != null ? weaponHandler.getClipSize(w.clipSize) : w.clipSize;
+                w.clip = clipSize(w);
                 w.ammo = weaponHandler != null ? weaponHandler.getAmmoCap(w.ammoCap) : w.ammoCap;
             }
             return w;
+        }
+
+        int clipSize(Weapon w)
+        {
+            return weaponHandler != null ? weaponHandler.getClipSize(w.clipSize) : w.clipSize;
         }
 
         public void FireWeapon() { fire(null, true); }
@@ -240,7 +245,7 @@ namespace TDSTK
         public void Reload()
         {
             var w = loaded();
-            int size = weaponHandler != null ? weaponHandler.getClipSize(w.clipSize) : w.clipSize;
+            int size = clipSize(w);
             if (w.reloading || w.ammo <= 0 || w.clip >= size) return;
             w.reloading = true;
             w.reloadUntil = Time.time + (weaponHandler != null ? weaponHandler.getReloadDuration(w.reloadDuration) : w.reloadDuration);
@@ -254,7 +259,7 @@ namespace TDSTK
             var w = weaponList.Count > weaponID ? getCurrentWeapon() : null;
             if (w != null && w.reloading && Time.time >= w.reloadUntil)
             {
-                int size = weaponHandler != null ? weaponHandler.getClipSize(w.clipSize) : w.clipSize;
+                int size = clipSize(w);
                 int take = Mathf.Min(size - w.clip, w.ammo);
                 w.clip += take;
                 w.ammo -= take;
