@@ -327,6 +327,8 @@ public class JobsStart : Play
         self.GainExp(150);
         Assert.Equal(2, saved().tankMap.Values.Single().level);
         int at = log.Length;
+        // Both may have spawned at one point: the victim's dropped item lands out of the killer's reach.
+        self.transform.position = killer.transform.position + new Vector3(10, 0, 0);
         self.ApplyAttack(hit(killer.GetComponent<Unit>(), 100000));
         Assert.True(self.IsDestroyed());
         var t = saved().tankMap.Values.Single();
