@@ -86,12 +86,12 @@ public class MobileClickShootInputer : MonoBehaviour,InputCallbackSeter
     bool canShoot()
     {
         // With more than one touch and a leftover point, the shot goes to the first point.
-        // Otherwise a mouse release fires, but only while the move joystick isn't dragging.
+        // Otherwise a mouse release with a point left fires, but only while the move joystick isn't dragging.
         if (ETCJoystick.GetTouchCount() > 1 && shootPoss.Count > 0)
         {
             return true;
         }
-        else if (Input.GetMouseButtonUp(0)&&!joystickMove1.isOnDrag)
+        else if (Input.GetMouseButtonUp(0)&&!joystickMove1.isOnDrag && shootPoss.Count > 0)
         {
             return true;
         }

@@ -201,6 +201,7 @@ public class JobsStart : Play
         wait(0.1f);
         Assert.Equal(r, self.turretObj.rotation);
         Assert.Equal(clip, w.clip);
+        Assert.DoesNotContain("ArgumentOutOfRangeException", log);
         // A point 12 units toward the middle: off the panel.
         var p = self.transform.position;
         var to = new Vector3(p.x < 0 ? 12 : -12, 0, p.z > 0 ? -12 : 12);

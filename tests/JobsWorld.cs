@@ -228,8 +228,9 @@ public class JobsWorld : World
         start();
         Assert.True(menu());
         run("click ShareButton");
+        Assert.Contains("AndroidJava android.content.Intent.setAction(android.content.Intent.ACTION_SEND)", log);
         Assert.Contains("AndroidJava android.content.Intent.setType(text/plain)", log);
-        Assert.Contains("putExtra(, https://play.google.com/store/apps/details?id=com.drabetix.xgunio)", log);
+        Assert.Contains("putExtra(android.content.Intent.EXTRA_TEXT, https://play.google.com/store/apps/details?id=com.drabetix.xgunio)", log);
         Assert.Contains("AndroidJava currentActivity.startActivity(", log);
         run("click AboutButton");
         Assert.Contains("OpenURL http://game.example", log);

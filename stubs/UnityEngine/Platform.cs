@@ -141,7 +141,7 @@ namespace UnityEngine
         internal AndroidJavaObject(string className, bool quiet) { cls = className; }
         public void Call(string methodName, params object[] args) => Console.WriteLine("AndroidJava " + cls + "." + methodName + "(" + string.Join(", ", args) + ")");
         public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Ret<T>(methodName); }
-        public T GetStatic<T>(string fieldName) { Console.WriteLine("AndroidJava " + cls + "." + fieldName); return Ret<T>(fieldName); }
+        public T GetStatic<T>(string fieldName) { Console.WriteLine("AndroidJava " + cls + "." + fieldName); return typeof(T) == typeof(string) ? (T)(object)(cls + "." + fieldName) : Ret<T>(fieldName); }
         static T Ret<T>(string n) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(n, true) : default;
     }
 
