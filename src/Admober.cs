@@ -22,7 +22,8 @@ public class Admober
 	{
 		//adMobBannerID
 		string adUnitId = "YOUR_ADMOB_BANNER_UNIT_ID";
-		// Each call replaces the reference, so destoryBannerView reaches only the latest banner.
+		// The earlier banner goes first, as only the latest one is kept.
+		destoryBannerView ();
 		bannerView = new BannerView (adUnitId, AdSize.Banner, AdPosition.Bottom);
 		AdRequest request = new AdRequest.Builder ().Build ();
 		bannerView.LoadAd (request);

@@ -145,14 +145,21 @@ public class BuffAndConnect : MonoBehaviour
 
 		internal void correct (float time, string s)
 		{
-			ok = true;
-			endTime = time;
-			result = JsonConvert.DeserializeObject<PingResult> (s);
-			foreach (var r in result.list) {
-				// Every room gets the websocket address of the server that answered.
-				r.wsUrl = "ws://" + ua.host + ":" + ua.port + "/rfws";
+			try {
+				ok = true;
+				endTime = time;
+				result = JsonConvert.DeserializeObject<PingResult> (s);
+				foreach (var r in result.list) {
+					// Every room gets the websocket address of the server that answered.
+					r.wsUrl = "ws://" + ua.host + ":" + ua.port + "/rfws";
+				}
+				setDone ();
+			} catch (Exception e) {
+				// An answer that is no ping result counts as a failed ping.
+				Debug.Log (e);
+				error (s);
+				return;
 			}
-			setDone ();
 			Debug.Log (ua.host + ":" + ua.port + " OK  s=" + s);
 		}
 

@@ -55,12 +55,13 @@ public class EffectShower:MonoBehaviour
 		} else {
 
 			// The finish callback removes the task from taskMap, so a later showEffect creates a
-			// fresh instance.
+			// fresh instance. The task is added first: with no time left it finishes at once.
 			Task task=new Task(eId,_m[eId],time,new Action<int>((int i)=>{
 				taskMap.Remove(i);
 			})); 
-			task.createEffect(this);
 			taskMap.Add (eId,task);
+			task.createEffect(this);
+			return task;
 		}
 				
 		return taskMap [eId];

@@ -89,7 +89,7 @@ public class GlobalMethod {
     }
 
     public static Vector2 convert2D(Vector3 v3) {
-        return new Vector2(v3.x, v3.y);
+        return new Vector2(v3.x, v3.z);
     }
     public static Vector3 convert3D(Vector2 v2, float y) {
         return new Vector3(v2.x, y, v2.y);

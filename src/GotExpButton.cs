@@ -42,13 +42,16 @@ public class GotExpButton : MonoBehaviour
         ShowOptions so = new ShowOptions();
         so.resultCallback = (ShowResult result) =>
         {
-            onPlayVideoCallback(result);
+            if (result == ShowResult.Finished)
+            {
+                onPlayVideoCallback(result);
+            }
         };
         unityAds.showRewardedAd(so);
     }
 
     /// <summary>
-    /// Credits a reward for every result passed in, then restarts so ExpRewarder pays it at the
+    /// Credits a reward for a video watched to the end, then restarts so ExpRewarder pays it at the
     /// next start.
     /// </summary>
     private void onPlayVideoCallback(object result)

@@ -90,6 +90,7 @@ public class ItemSyncManager : MonoBehaviour
     internal CommRemoteItem createItem(int iid, Vector3 vector3)
     {
         Collectible cb = spawer.spawnItem(iid, vector3);
+        Destroy(cb.gameObject.GetComponent<CommRemoteItem>());
         CommRemoteItem cria = cb.gameObject.AddComponent<CommRemoteItem>();
         //node insert
         cria.init(iid);

@@ -122,8 +122,8 @@ public class KillExpHandler
     private void setupAttrPoint()
     {
         int lvl = selfPlayer.progress.level - 1;
-        // Takes back attribute points until the total is at most level minus one.
-        while (lvl >= 1 && selfTank.attr.getTotalPoint() > selfPlayer.progress.level - 1)
+        // Takes back attribute points until the total is at most level minus one (none at level 1 or 0).
+        while (selfTank.attr.getTotalPoint() > Mathf.Max(lvl, 0))
         {
             selfTank.attr.recoverAttr();
         }

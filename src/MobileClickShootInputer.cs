@@ -39,7 +39,11 @@ public class MobileClickShootInputer : MonoBehaviour,InputCallbackSeter
 	void Start ()
 	{
         player = GameControl.GetPlayer();
-
+        // Without a player yet, FixedUpdate runs this again once there is one.
+        if (player == null)
+        {
+            return;
+        }
         // center is the player's screen position at Start and is not refreshed afterwards.
         var screenCenter = Camera.main.WorldToScreenPoint(player.transform.position);
         center = new Vector2(screenCenter.x,screenCenter.y);
@@ -51,11 +55,21 @@ public class MobileClickShootInputer : MonoBehaviour,InputCallbackSeter
     GameObject thisObj;
     RectTransform rectT;
     CanvasGroup canvasGroup;
+    // The frame whose tap fired, so a frame with several fixed steps fires it once.
+    int tapFrame = -1;
+    void Update()
+    {
+        // A tap belongs to its frame: a frame with no fixed step still handles it.
+        if (Input.GetMouseButtonUp(0) && tapFrame != Time.frameCount && !joystickMove1.isOnDrag)
+        {
+            FixedUpdate();
+        }
+    }
     void FixedUpdate()
     {
         if (player == null)
         {
-            player = GameControl.GetPlayer();
+            Start();
             if (player == null)
             {
                 return;
@@ -86,13 +100,14 @@ public class MobileClickShootInputer : MonoBehaviour,InputCallbackSeter
     bool canShoot()
     {
         // With more than one touch and a leftover point, the shot goes to the first point.
-        // Otherwise a mouse release with a point left fires, but only while the move joystick isn't dragging.
+        // Otherwise a mouse release with a point left fires once, but only while the move joystick isn't dragging.
         if (ETCJoystick.GetTouchCount() > 1 && shootPoss.Count > 0)
         {
             return true;
         }
-        else if (Input.GetMouseButtonUp(0)&&!joystickMove1.isOnDrag && shootPoss.Count > 0)
+        else if (Input.GetMouseButtonUp(0)&&!joystickMove1.isOnDrag && shootPoss.Count > 0 && tapFrame != Time.frameCount)
         {
+            tapFrame = Time.frameCount;
             return true;
         }
         return false;
@@ -124,13 +139,14 @@ public class MobileClickShootInputer : MonoBehaviour,InputCallbackSeter
             {
                 onMoveing();
             }
-            // A negative pointId drops the first entry; otherwise the entry at pointId is removed.
+            // A negative pointId drops the first entry; otherwise the point of the touch at pointId is
+            // removed.
             if (j.pointId < 0)
             {
                 shootPoss.RemoveAt(0);
             }else
             {
-                shootPoss.RemoveAt(j.pointId);
+                removeShootList(Input.GetTouch(j.pointId).position);
             }
         }
         else

@@ -39,7 +39,11 @@ public class MobileInputer : MonoBehaviour,InputCallbackSeter
     void Start()
     {
         player = GameControl.GetPlayer();
-        
+        // Without a player yet, FixedUpdate runs this again once there is one.
+        if (player == null)
+        {
+            return;
+        }
         // The aim stick is hidden for players whose turret can't rotate.
         joystickAim.transform.parent.gameObject.SetActive(player.enableTurretRotate);
         var screenCenter = Camera.main.WorldToScreenPoint(player.transform.position);
@@ -51,7 +55,7 @@ public class MobileInputer : MonoBehaviour,InputCallbackSeter
     {
         if (player == null)
         {
-            player = GameControl.GetPlayer();
+            Start();
             if (player == null)
             {
                 return;

@@ -85,6 +85,7 @@ public class MobileManager : MonoBehaviour
 
     void OnDestroy()
     {
+        TDS.onGameOverE -= onGameOver;
         this.admober.destoryBannerView();
     }
 
@@ -94,7 +95,10 @@ public class MobileManager : MonoBehaviour
         if (_bool&&ModeConfigs.i().config.mode == GameMode.OnlineIO)
         {
             GameManager.getInstance().sc.close();
-            GameControl.GetPlayer().Destroyed(null);
+            if (GameControl.GetPlayer() != null)
+            {
+                GameControl.GetPlayer().Destroyed(null);
+            }
 
         }
     }

@@ -46,6 +46,7 @@ public class ModelSetuper : MonoBehaviour {
 
 
     public void change(int seriesId, int paintId, int level) {
+        this.seriesId = seriesId;
         this.paintId = paintId;
         ModelSet ms = evolutionTree.get(seriesId, level);
         if (ms != null) {

@@ -8,7 +8,8 @@ public class RandomPlaceBorner : MonoBehaviour {
     static RandomPlaceBorner instance = null;
     void Awake() {
         instance = this;
-        points = GetComponentsInChildren<Transform>();
+        // The points are the children; the parent's own transform is none.
+        points = System.Array.FindAll(GetComponentsInChildren<Transform>(), t => t != transform);
     }
 
 

@@ -14,7 +14,14 @@ public class Record2UpgradeRecord : Upgrade
         return new Record
         {
             uid = r1.uid,
-            version = 2,
+            version = 3,
+            dataVersion = r1.dataVersion,
+            cloudBinded = r1.cloudBinded,
+            email = r1.email,
+            password = r1.password,
+            mobilePlayTimes = r1.mobilePlayTimes,
+            videoRewardAt = r1.videoRewardAt,
+            expReward = r1.expReward,
             tankMap = upgradeTanks(r1.tankMap)
         };
     }

@@ -42,10 +42,11 @@ public class RecordStoreUtils
     /// </summary>
     public Record setData(string uid, string source, int schemaVersion)
     {
-        PlayerPrefs.SetInt(KEY_SCHEMA_VERSION, schemaVersion);
         PlayerPrefs.SetString(KEY_UID, uid);
         this.uid = uid;
         saveData(source);
+        // The source keeps its own schema, so load upgrades it.
+        PlayerPrefs.SetInt(KEY_SCHEMA_VERSION, schemaVersion);
         this.record = null;
         return load();
     }

@@ -12,7 +12,7 @@ public class TestInput : MonoBehaviour
 	/// <summary>
 	/// Shows the time of the last left-button release in a GUIText.
 	/// </summary>
-	void FixedUpdate ()
+	void Update ()
 	{
         if (Input.GetMouseButtonUp(0))
         {

@@ -16,6 +16,8 @@ public class Toast : MonoBehaviour {
     public void show(string t) {
         text.text = t;
         anim.MoveIn(GUIAnimSystem.eGUIMove.Self);
+        // A close still pending from an earlier toast would hide this one early.
+        StopAllCoroutines();
         StartCoroutine(delayClose());
     }
 

@@ -157,8 +157,8 @@ public class JobsStart : Play
     static bool aimed(Vector3 to) => Vector3.Dot(self.turretObj.forward.normalized, to.normalized) > 0.9998f;
 
     // Job 6: twin sticks move, aim and fire, auto-aim turning to a unit near the aim; the reload
-    // button; then a tap weapon (tap input, no aim stick) fires at the tapped point, but not
-    // through the open attribute panel (top left, 640 x 360).
+    // button; then a tap weapon (tap input, no aim stick) fires at the tapped point, each tap in any
+    // frame, but not through the open attribute panel (top left, 640 x 360).
     [Fact]
     public void SticksAndTapsControlTheTank()
     {
@@ -210,6 +210,16 @@ public class JobsStart : Play
         wait(0.1f);
         Assert.True(aimed(to));
         Assert.Equal(w.clipSize - 1, w.clip);
+        // Each tap aims, also in frames shorter than a fixed step.
+        run("speed 0.3");
+        foreach (var d in new[] { new Vector3(0, 0, to.z), to, new Vector3(0, 0, to.z), to })
+        {
+            sp = Camera.main.WorldToScreenPoint(p + d);
+            run("tap " + sp.x + " " + sp.y);
+            wait(1f / 30);
+            Assert.True(aimed(d));
+        }
+        run("speed 1");
     }
 
     // The host's name of the attribute panel's plus button for t ("PlusButton(Clone)#N").

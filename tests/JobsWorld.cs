@@ -153,7 +153,8 @@ public class JobsWorld : World
     }
 
     // Job 16: the second launch shows the interstitial; the reward button plays an ad, counts a
-    // reward and restarts, counts down 10 minutes, and the next play pays 1000 exp.
+    // reward and restarts (a skipped ad counts none), counts down 10 minutes, and the next play pays
+    // 1000 exp.
     [Fact]
     public void AdsInterstitialAndReward()
     {
@@ -164,6 +165,11 @@ public class JobsWorld : World
         var old = gm;
         // The button takes clicks once an ad is ready (the ad service needs a moment after its start).
         Assert.True(until(() => find("RewardButton").GetComponent<Button>().enabled, 4));
+        UnityEngine.Advertisements.Advertisement.result = UnityEngine.Advertisements.ShowResult.Skipped;
+        try { run("click RewardButton"); }
+        finally { UnityEngine.Advertisements.Advertisement.result = UnityEngine.Advertisements.ShowResult.Finished; }
+        wait(0.1f);
+        Assert.Equal((0, old), (record.expReward, gm));
         run("click RewardButton");
         Assert.Contains("Advertisement rewardedVideoZone", log);
         Assert.True(restarted(old));
@@ -177,14 +183,14 @@ public class JobsWorld : World
         Assert.Equal(0, record.expReward);
     }
 
-    // Job 18: a schema-2 record in the prefs is upgraded on load with its tanks, saved encrypted as
-    // schema 3, and its tank plays.
+    // Job 18: a schema-2 record in the prefs is upgraded on load with its tanks and counts, saved
+    // encrypted as schema 3, and its tank plays.
     [Fact]
     public void OldRecordIsUpgradedOnLoad()
     {
         start(prepare: () =>
         {
-            var old = new Record(2, "U18") { tankMap = { ["k"] = new TankRecord { name = "Oldie", level = 3, weaponId = 3, seriesId = 1 } } };
+            var old = new Record(2, "U18") { dataVersion = 7, mobilePlayTimes = 4, tankMap = { ["k"] = new TankRecord { name = "Oldie", level = 3, weaponId = 3, seriesId = 1 } } };
             PlayerPrefs.SetString("Key_UID", "U18");
             PlayerPrefs.SetString("Key_Record", GlobalMethod.encryptBase64("U18", JsonConvert.SerializeObject(old)));
             PlayerPrefs.SetInt("SchemaVersion", 2);
@@ -195,7 +201,8 @@ public class JobsWorld : World
         Assert.Equal(3L, p["SchemaVersion"]);
         Assert.DoesNotContain("Oldie", prefsText);
         var saved = JsonConvert.DeserializeObject<Record>(GlobalMethod.decryptBase64("U18", (string)p["Key_Record"]));
-        Assert.Equal("Oldie", saved.tankMap["k"].name);
+        Assert.Equal(("Oldie", 3, 5), (saved.tankMap["k"].name, saved.version, saved.mobilePlayTimes));
+        Assert.True(saved.dataVersion > 7);
         run("click PlayButton");
         Assert.True(until(() => gm.status == GameStatus.Playing));
         Assert.Equal(("Oldie", 3, "Snipe Cannon"), (gm.localTank.nickname, self.progress.level, self.getCurrentWeapon().weaponName));
@@ -272,10 +279,15 @@ public class JobsWorld : World
         Assert.True(menu());
         Assert.Null(find("ExitButton"));
         Assert.DoesNotContain("ExitButton", screen);
-        run("tap 100 200");
-        float at = Time.time;
-        wait(0.2f);
-        Assert.InRange(float.Parse(find("DebugInput").GetComponent<GUIText>().text.Replace("button 0 up ", "")), at, at + 0.1f);
+        // Each tap shows, also in frames shorter than a fixed step.
+        foreach (var speed in new[] { "1", "0.3", "0.3", "0.3", "0.3", "1" })
+        {
+            run("speed " + speed);
+            run("tap 100 200");
+            float at = Time.time;
+            wait(1f / 30);
+            Assert.InRange(float.Parse(find("DebugInput").GetComponent<GUIText>().text.Replace("button 0 up ", "")), at + 0.005f, at + 0.1f);
+        }
         Assert.Contains("Key_Record", prefsText);
         run("click ClearButton");
         Assert.Equal("{}", prefsText);

@@ -27,18 +27,18 @@ public class RulesNet : RulesBase
         Assert.Equal(("R" + players, "ws://ping.test:9000/rfws"), (pb.bestRoom.roomId, pb.bestRoom.wsUrl));
     }
 
-    // connect pings every server and passes on the lowest score: an unanswered server and a crowded
-    // one lose to a half-full one listed after them.
+    // connect pings every server and passes on the lowest score: an unanswered server, one whose
+    // answer is no ping result and a crowded one lose to a half-full one listed after them.
     [Fact]
     public void Connect_chooses_the_best_server()
     {
         load();
         onMain();
         System.Func<int, FakeHttp> server = n => new FakeHttp(u => (200, rooms(HttpUtility.ParseQueryString(u.Query)["timestamp"], n, 20)));
-        using FakeHttp crowded = server(19), half = server(10);
+        using FakeHttp crowded = server(19), half = server(10), odd = new FakeHttp(u => (200, "{}"));
         var bc = GameManager.getInstance().GetComponent<BuffAndConnect>();
         bc.rests.Clear();
-        foreach (var port in new[] { freePort(), crowded.port, half.port })
+        foreach (var port in new[] { freePort(), odd.port, crowded.port, half.port })
         {
             var ua = new GameObject("Server" + port).AddComponent<URestApi>();
             ua.port = port;

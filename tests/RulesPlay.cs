@@ -1,6 +1,7 @@
 // Rules of play on the scene's own objects: KillNumShower's streak window, cap and restore,
-// KillExpHandler's loss at death, ModelEvolutionTree.get, the Leaderboard's order and cut, and
-// GameManager's speed-cheat bound.
+// EffectShower's showing after one of no time, a remote item on a pooled object, KillExpHandler's
+// loss at death, ModelEvolutionTree.get, the Leaderboard's order and cut, and GameManager's
+// speed-cheat bound.
 using System.Collections.Generic;
 using System.Linq;
 using TDSTK;
@@ -57,6 +58,32 @@ public class RulesPlay : RulesBase
         Assert.Equal(6, attr.externalVal(Damage));
         frames(0.1f);
         Assert.Equal(new[] { "KillStreak6(Clone)" }, up.transform.children.Select(c => c.name).Where(n => n.StartsWith("KillStreak")));
+    }
+
+    // An effect shown for no time ends at once, so its next showing appears.
+    [Fact]
+    public void Effect_shown_after_one_of_no_time()
+    {
+        scene();
+        var es = up.GetComponent<EffectShower>();
+        es.showEffect(1001, 0);
+        es.showEffect(1001, 5);
+        frames(0.1f);
+        Assert.Equal(new[] { "KillStreak1(Clone)" }, up.transform.children.Select(c => c.name).Where(n => n.StartsWith("KillStreak")));
+    }
+
+    // An item another client made, on an object back from the pool, has one item component: its own.
+    [Fact]
+    public void Remote_item_on_a_pooled_object()
+    {
+        scene();
+        var items = Object.FindObjectOfType<ItemSyncManager>();
+        var first = items.createItem(2, Vector3.zero);
+        ObjectPoolManager.Unspawn(first.gameObject);
+        var second = items.createItem(2, Vector3.zero);
+        Assert.Same(first.gameObject, second.gameObject);
+        frames(0.1f);
+        Assert.Same(second, second.gameObject.GetComponents<CommRemoteItem>().Single());
     }
 
     // A streak restored with time left ends after that time; without, it gets a full window.

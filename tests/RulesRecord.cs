@@ -99,15 +99,20 @@ public class RulesRecord : RulesBase
         Assert.Equal(path, f.got.Select(p => p.Split('?')[0]).SingleOrDefault());
     }
 
-    // TOO_OLD replaces the local record with the cloud's, under the cloud's uid.
-    [Fact]
-    public void Sync_too_old_takes_the_cloud_record()
+    // TOO_OLD replaces the local record with the cloud's, under the cloud's uid, upgraded from the
+    // cloud's schema.
+    [Theory]
+    [InlineData(3)]
+    [InlineData(1)]
+    public void Sync_too_old_takes_the_cloud_record(int schema)
     {
-        var cloud = new Record(3, "C1") { tankMap = { ["k9"] = new TankRecord { name = "Cloud" } } };
+        object cloud = schema == 1 ? new Record1("C1") { tankMap = { ["k9"] = new TankRecord1 { name = "Cloud" } } }
+            : new Record(3, "C1") { tankMap = { ["k9"] = new TankRecord { name = "Cloud" } } };
         int done = 0;
         new SyncDataHandler(RecordClouder.getInstance(), () => done++, null).onOk(new XGunService.SyncPlayerData
-        { state = State.TOO_OLD, uid = "C1", schemaVersion = 3, data = GlobalMethod.encryptBase64("C1", JsonConvert.SerializeObject(cloud)) });
-        Assert.Equal(("C1", "Cloud", 1), (RecordStoreUtils.getRecord().uid, RecordStoreUtils.getRecord().tankMap["k9"].name, done));
+        { state = State.TOO_OLD, uid = "C1", schemaVersion = schema, data = GlobalMethod.encryptBase64("C1", JsonConvert.SerializeObject(cloud)) });
+        var r = RecordStoreUtils.getRecord();
+        Assert.Equal(("C1", "Cloud", 1, 3), (r.uid, r.tankMap["k9"].name, done, r.version));
     }
 
     // A lost session signs in again and then syncs with the new token, ending once; a refused

@@ -99,6 +99,7 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in routines) if (c.root == routine) c.done = true; }
+        public void StopAllCoroutines() { foreach (var c in routines) if (c.owner == this) c.done = true; }
         internal static void RunCoroutines()
         {
             foreach (var c in routines.ToList())

@@ -165,9 +165,11 @@ namespace UnityEngine.Advertisements
     public enum ShowResult { Failed, Skipped, Finished }
     public class ShowOptions { public Action<ShowResult> resultCallback { get; set; } }
 
-    // Plain ad service: ready once initialised; showing logs the zone and reports Finished.
+    // Plain ad service: ready once initialised; showing logs the zone and reports Finished, or the
+    // result a test sets.
     public static class Advertisement
     {
+        public static ShowResult result = ShowResult.Finished;
         public static bool isSupported => true;
         // Initialising takes three seconds of game time, as the ad service's start does; then ads are ready.
         static float readyAt = -1;
@@ -177,7 +179,7 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions showOptions = null)
         {
             Console.WriteLine("Advertisement " + placementId);
-            showOptions?.resultCallback?.Invoke(ShowResult.Finished);
+            showOptions?.resultCallback?.Invoke(result);
         }
     }
 }
