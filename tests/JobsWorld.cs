@@ -208,7 +208,8 @@ public class JobsWorld : World
         Assert.Equal(("Oldie", 3, "Snipe Cannon"), (gm.localTank.nickname, self.progress.level, self.getCurrentWeapon().weaponName));
     }
 
-    // Job 20: with LANGUAGE=ChineseTraditional the start page shows the Traditional Chinese terms.
+    // Job 20: with LANGUAGE=ChineseTraditional the start page shows the Traditional Chinese terms,
+    // with ChineseSimplified the Simplified ones.
     [Fact]
     public void ChineseTraditionalTexts()
     {
@@ -220,6 +221,10 @@ public class JobsWorld : World
             Assert.Equal("建立坦克", text("CreatorTitle"));
             Assert.Equal("單機", text("SingleTabLabel"));
             Assert.Equal("建立", text("CreateButtonLabel"));
+            Environment.SetEnvironmentVariable("LANGUAGE", "ChineseSimplified");
+            start();
+            Assert.True(menu());
+            Assert.Equal("创建坦克", text("CreatorTitle"));
         }
         finally
         {
