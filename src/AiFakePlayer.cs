@@ -63,16 +63,16 @@ public class AiFakePlayer:CommRemoteAi
     /// int Random.Range excludes its max (10–59 with the defaults). Score is Exp times
     /// playerGotScoreProportion, truncated. Either kind of kill removes this unit.
     /// </summary>
-    internal override void onDestoyed(Unit up)
+    internal override void onDestroyed(Unit up)
     {
         var type = TDSUtility.getUnitType(up);
         if (type == UnitType.SelfPlayer)
         {
             var player = (UnitPlayer) up;
-            var gainedEcp = UnityEngine.Random.Range (minGainExp,minGainExp + gainExpRange);
-            player.GainExp(gainedEcp);
+            var gainedExp = UnityEngine.Random.Range (minGainExp,minGainExp + gainExpRange);
+            player.GainExp(gainedExp);
             up.GetComponent<LocalTank>().killOne(nickname);
-            GameControl.GainScore((int)(gainedEcp * playerGotScoreProportion));
+            GameControl.GainScore((int)(gainedExp * playerGotScoreProportion));
             postRemoveSelf (null);
 
         }else if (type == UnitType.FakePlayer)
@@ -156,11 +156,11 @@ public class AiFakePlayer:CommRemoteAi
     /// <summary>
     /// A no-op default lets OnDestroy invoke it without a null check.
     /// </summary>
-    Action<AiFakePlayer> onFakePlayerDesory = a=>{};
+    Action<AiFakePlayer> onFakePlayerDestory = a=>{};
 
-    internal void setOnFakePlayerDestory(Action<AiFakePlayer> onFakePlayerDesory)
+    internal void setOnFakePlayerDestory(Action<AiFakePlayer> onFakePlayerDestory)
     {
-        this.onFakePlayerDesory = onFakePlayerDesory;
+        this.onFakePlayerDestory = onFakePlayerDestory;
     }
 
     private void fire()
@@ -240,6 +240,6 @@ public class AiFakePlayer:CommRemoteAi
 
     void OnDestroy()
     {
-        onFakePlayerDesory(this);
+        onFakePlayerDestory(this);
     }
 }

@@ -93,7 +93,7 @@ public class AttrPluser : MonoBehaviour
 
 	private void showUI(List<AttrType> ts){
 		updateButtonsCount (ts.Count);
-		setupdButtons (ts);
+		setupButtons (ts);
 
 		moveIn (true);
 
@@ -101,7 +101,7 @@ public class AttrPluser : MonoBehaviour
 
 	}
 
-	private void setupdButtons(List<AttrType> ts){
+	private void setupButtons(List<AttrType> ts){
 		for (int i=0;  i<ts.Count; i++ ) {
 			AttrType t= ts[i];
 			AttrImage img=attrTable. getAttrImage(t);
@@ -115,15 +115,15 @@ public class AttrPluser : MonoBehaviour
 
 	private void updateButtonsCount(int count){
 		if (count > currentButtons.Count) {
-			addBnttons(count-currentButtons.Count);
+			addButtons(count-currentButtons.Count);
 		}else{
 			// Extras are removed from the front; the remaining buttons are reinitialized by
-			// setupdButtons.
+			// setupButtons.
 			removeButtons (currentButtons.Count-count );
 		}
 	}
 
-	private void addBnttons(int v){
+	private void addButtons(int v){
 		for( int i=0;i<v;i++ ){
 
 			AttrPlusButton pb=Instantiate(plusButtonPrefab,Vector3.zero,Quaternion.identity) as AttrPlusButton;

@@ -16,7 +16,7 @@ public class BuffAndConnect : MonoBehaviour
 	//expecte: [GameManager,BuffAndConnect]
 	// req: [Record, Slot] local
 	// req: Server
-	private Action<PingBundle> onConnted;
+	private Action<PingBundle> onConnected;
 
 	/// <summary>
 	/// Only enabled entries are pinged. Each pinged entry's GameObject is destroyed once it answers
@@ -27,14 +27,14 @@ public class BuffAndConnect : MonoBehaviour
 
 	public void connect (Action<PingBundle> a)
 	{
-		onConnted = a;
+		onConnected = a;
 		// Local mode pings nothing. After the frame-rate wait it passes on a bundle with ok set
 		// and no result.
 		if (ModeConfigs.i ().config.wsLocal) {
 			StartCoroutine (buffFPSToConnect (() => {
 				PingBundle p = new PingBundle ();
 				p.ok = true;
-				syncCloundData (p);
+				syncCloudData (p);
 			}));
 		} else {
 			ping ();
@@ -42,13 +42,13 @@ public class BuffAndConnect : MonoBehaviour
 	}
 
 	/// <summary>
-	/// onConnted runs once the sync finishes or is skipped. If the relogin fails, the Account scene
+	/// onConnected runs once the sync finishes or is skipped. If the relogin fails, the Account scene
 	/// loads instead.
 	/// </summary>
-	private void syncCloundData (PingBundle p)
+	private void syncCloudData (PingBundle p)
 	{
 		RecordClouder.getInstance ().sync (() => {
-			this.onConnted (p);
+			this.onConnected (p);
 		}, () => {
 			SceneManager.LoadScene ("Account");
 		});
@@ -62,10 +62,10 @@ public class BuffAndConnect : MonoBehaviour
 			}
 		}
 		// The pings are already in flight while this wait runs.
-		StartCoroutine (buffFPSToConnect (onBuffAready));
+		StartCoroutine (buffFPSToConnect (onBuffReady));
 	}
 
-	private void onBuffAready ()
+	private void onBuffReady ()
 	{
 		StartCoroutine (waitAllPingResult ());
 	}
@@ -102,7 +102,7 @@ public class BuffAndConnect : MonoBehaviour
 				ans = pb;
 			}
 		}
-		syncCloundData (ans);
+		syncCloudData (ans);
 	}
 
 	private void pingOne (URestApi ua)

@@ -19,13 +19,13 @@ public class CommRemoteAi : CommRemoteObject
     {
         ua = getUnitComponent();
         ua.addAttckFunc(attckDamgeFunc);
-        ua.SetDestroyCallback(onDestoyed);
+        ua.SetDestroyCallback(onDestroyed);
     }
 
     /// <summary>
     /// The client whose own player made the kill removes the AI for everyone.
     /// </summary>
-    internal virtual void onDestoyed(Unit killer)
+    internal virtual void onDestroyed(Unit killer)
     {
         if (TDSUtility.getUnitType(killer) == UnitType.SelfPlayer)
         {

@@ -85,11 +85,11 @@ public class AttrLister : MonoBehaviour
     {
         foreach (var key in attrMap.Keys)
         {
-            creatTile(key, attrMap[key]);
+            createTile(key, attrMap[key]);
         }
     }
 
-    private void creatTile(AttrType at, int p)
+    private void createTile(AttrType at, int p)
     {
         var ai = this.db.getAttrImage(at);
 
@@ -492,7 +492,7 @@ public class ExitButton : MonoBehaviour
 {
     void Start()
     {
-        this.removeForPlatfrom();
+        this.removeForPlatform();
     }
 
     public void onClick()
@@ -500,7 +500,7 @@ public class ExitButton : MonoBehaviour
         Application.Quit();
     }
 
-    void removeForPlatfrom()
+    void removeForPlatform()
     {
         Destroy(gameObject);
     }
@@ -556,7 +556,7 @@ public class NameInputFilter : MonoBehaviour
 {
     InputField input;
 
-    string lastChnageStr = string.Empty;
+    string lastChangeStr = string.Empty;
 
     void Awake()
     {

@@ -8,10 +8,10 @@ public class ExpRewarder : MonoBehaviour
     void Start()
     {
         player = GameManager.getInstance().localPlayer;
-        GameManager.getInstance().onStartPlayeCb += startolayer;
+        GameManager.getInstance().onStartPlayeCb += onStartPlayer;
     }
 
-    private void startolayer()
+    private void onStartPlayer()
     {
         // Each stored reward is paid once per play start and then cleared before saving.
         if (RecordStoreUtils.getRecord().expReward > 0)

@@ -28,7 +28,7 @@ public class GameManager : MonoBehaviour, SyncHandler
     private BuffAndConnect buffAndConnect;
 
     //exit
-    private YesNoDialog ynDailog;
+    private YesNoDialog ynDialog;
     private bool esced = false;
 
 
@@ -69,7 +69,7 @@ public class GameManager : MonoBehaviour, SyncHandler
     void Awake()
     {
         instance = this;
-        this.ynDailog = GameObject.FindObjectOfType<YesNoDialog>();
+        this.ynDialog = GameObject.FindObjectOfType<YesNoDialog>();
         if (this.enabled)
         {
             GUIAnimSystem.Instance.m_AutoAnimation = false;
@@ -92,7 +92,7 @@ public class GameManager : MonoBehaviour, SyncHandler
     // Use this for initialization
     void Start()
     {
-        UIMainControl.getInstance().onPauseCb = onEceClick;
+        UIMainControl.getInstance().onPauseCb = onEscClick;
 
         JsWebglAPI.callOnLoaded();
 
@@ -164,7 +164,7 @@ public class GameManager : MonoBehaviour, SyncHandler
             Time.fixedDeltaTime = Time.smoothDeltaTime * 0.6f;
         }
 
-        mointorCheat();
+        monitorCheat();
         detectOnExit();
     }
 
@@ -173,7 +173,7 @@ public class GameManager : MonoBehaviour, SyncHandler
     {
         if (Input.GetKeyUp(KeyCode.Escape) && this.status != GameStatus.Playing)
         {
-            ynDailog.show("XGun.IO", LanguageIniter.getI18nText("Exit") + "?",
+            ynDialog.show("XGun.IO", LanguageIniter.getI18nText("Exit") + "?",
                 (bool b) =>
                 {
                     if (b)
@@ -189,7 +189,7 @@ public class GameManager : MonoBehaviour, SyncHandler
     /// Compares game time against wall-clock time since the first measurement; game time running
     /// more than 1.7 s ahead of real time counts as a speed cheat.
     /// </summary>
-    private void mointorCheat()
+    private void monitorCheat()
     {
         var now = DateTime.Now;
         if (realStartAt < 0)
@@ -386,7 +386,7 @@ public class GameManager : MonoBehaviour, SyncHandler
         return instance;
     }
 
-    internal void onEceClick()
+    internal void onEscClick()
     {
         if (status == GameStatus.Playing && escble)
         {

@@ -122,9 +122,9 @@ public class GlobalMethod {
     }
 
 
-    public static bool reasonAttrMax(int weapomId, Dictionary<AttrType, int> attr) {
+    public static bool reasonAttrMax(int weaponId, Dictionary<AttrType, int> attr) {
         foreach (AttrType type in attr.Keys) {
-            if (attr[type] > AttrLevelTable.getInstance().getAttrConfig(weapomId, type).max || attr[type] < 0)
+            if (attr[type] > AttrLevelTable.getInstance().getAttrConfig(weaponId, type).max || attr[type] < 0)
                 return false;
         }
         return true;

@@ -19,7 +19,7 @@ public class KillExpHandler
     /// Experience is settled and saved only while playing; the connection is closed with a delay in
     /// every case.
     /// </summary>
-    internal void onDestryByPlayer(Unit winUP)
+    internal void onDestroyByPlayer(Unit winUP)
     {
         if (gm.status == GameStatus.Playing)
         {

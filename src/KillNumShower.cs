@@ -15,7 +15,7 @@ public class KillNumShower : MonoBehaviour
     /// <summary>
     /// Streak effect ids are offset by this value: a 3-kill streak shows effect 1003.
     /// </summary>
-    private static readonly int PEFIX_NUM = 1000;
+    private static readonly int PREFIX_NUM = 1000;
 
     private KillAttrValueDB killLeveAttr;
 
@@ -171,7 +171,7 @@ public class KillNumShower : MonoBehaviour
         // Capped the same way as the attribute bonus, so effect ids stay within the configured
         // set.
         var cnt = killNum > Constant.MAX_CONTINIOUS_COUNT ? Constant.MAX_CONTINIOUS_COUNT : killNum;
-        int effId = cnt + PEFIX_NUM;
+        int effId = cnt + PREFIX_NUM;
         lastTask = effectShower.showEffect(effId, getTimeLeft());
         lastTask.onFinishListener = (int i) =>
         {

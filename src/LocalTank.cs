@@ -14,7 +14,7 @@ public class LocalTank : LocalObject
     /// Starts true so a tank announced before its spawn finishes is marked invulnerable.
     /// </summary>
     public bool stoned = true;
-    private bool _firstChnageModel = true;
+    private bool _firstChangeModel = true;
     internal UnitPlayer up;
     internal string tankId;
 
@@ -45,7 +45,7 @@ public class LocalTank : LocalObject
     /// </summary>
     public void init()
     {
-        modelSetup.onModelChnage = onModelChange;
+        modelSetup.onModelChange = onModelChange;
         ltmp = new LocalTankMovePoster(this);
         ltfp = new LocalTankFirePoster(this);
         killExpHandler = new KillExpHandler(up, this);
@@ -54,7 +54,7 @@ public class LocalTank : LocalObject
         up.addOnEffectFunc(onEffectFunc);
         up.fireCb = ltfp;
         up.switchWeaponCb += onSwitchWeapon;
-        up.SetDestroyCallback(killExpHandler.onDestryByPlayer);
+        up.SetDestroyCallback(killExpHandler.onDestroyByPlayer);
         attr.onAttrPlusCb = onAttrPlusCb;
         up.applyExplosionForceCb = (a, b, c) =>
         {
@@ -103,7 +103,7 @@ public class LocalTank : LocalObject
     /// </summary>
     private void onModelChange(int l)
     {
-        if (!_firstChnageModel)
+        if (!_firstChangeModel)
         {
             ModelChangeDto a = new ModelChangeDto();
             a.level = l;
@@ -112,7 +112,7 @@ public class LocalTank : LocalObject
         }
         else
         {
-            _firstChnageModel = false;
+            _firstChangeModel = false;
         }
     }
 

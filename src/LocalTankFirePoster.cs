@@ -18,7 +18,7 @@ public class LocalTankFirePoster : UnitPlayerFireCB
         this.tank = tank;
     }
 
-    private static readonly float AIM_RADIOUS = 1f;
+    private static readonly float AIM_RADIUS = 1f;
     /// <summary>
     /// 实际射击的时机。当前射击代码可能没有触发实际的射击--比如arrow操作时
     /// </summary>
@@ -39,7 +39,7 @@ public class LocalTankFirePoster : UnitPlayerFireCB
         direction = new Vector3(direction.x, 0, direction.z);
         RaycastHit hit;
         var layMask = 1 << LayerMask.NameToLayer("AI");
-        if (Physics.SphereCast(localPos, AIM_RADIOUS,
+        if (Physics.SphereCast(localPos, AIM_RADIUS,
         direction, out hit, tank.up.getCurrentWeapon().GetRange() * 1.5f, layMask))
         {
             var hitUnit = hit.collider.GetComponent<Unit>();

@@ -32,7 +32,7 @@ public class MobileRestartButton : MonoBehaviour
 
     public void onClick()
     {
-        GameManager.getInstance().onEceClick();
+        GameManager.getInstance().onEscClick();
     }
 
     void Start()

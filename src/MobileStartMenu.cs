@@ -13,7 +13,7 @@ public class MobileStartMenu : MonoBehaviour
         this.gauis =GetComponentsInChildren<GAui>();
         dm = FindObjectOfType<DialogManager>();
         dm.onUIShow = onShowUi;
-        dm.onUIClose = onCluseUi;
+        dm.onUIClose = onCloseUi;
     }
 
     private void onShowUi()
@@ -28,7 +28,7 @@ public class MobileStartMenu : MonoBehaviour
     /// Plays MoveOut on every GAui, then destroys the menu after 1 second so the animations can
     /// finish.
     /// </summary>
-    private void onCluseUi()
+    private void onCloseUi()
     {
         foreach (var item in gauis)
         {

@@ -13,7 +13,7 @@ public class ModelSetuper : MonoBehaviour {
     internal int lastModelSetLevel { get; private set; }
     internal int seriesId { get; private set; }
     internal int paintId { get; private set; }
-    public System.Action<int> onModelChnage = (l) => { };
+    public System.Action<int> onModelChange = (l) => { };
 
 
 
@@ -26,20 +26,20 @@ public class ModelSetuper : MonoBehaviour {
             player.addOnLevelUpCb(onLevelUp);
         this.paintId = paintId;
         this.seriesId = seriesId;
-        chnageFifLevel(level);
+        changeFitLevel(level);
     }
 
 
     private void onLevelUp(int level) {
-        chnageFifLevel(level);
+        changeFitLevel(level);
     }
 
-    public void chnageFifLevel(int level) {
+    public void changeFitLevel(int level) {
         ModelSet ms = evolutionTree.get(seriesId, level);
         if (ms != null && ms.requireLevel != lastModelSetLevel) {
             lastModelSetLevel = ms.requireLevel;
 
-            onModelChnage(level);
+            onModelChange(level);
             change(ms);
         }
     }
@@ -57,7 +57,7 @@ public class ModelSetuper : MonoBehaviour {
     public ModelBundle getRandom() {
         ModelBundle mb = new ModelBundle();
         ModelSet ms = evolutionTree.random();
-        int paintId = paintingDB.randomPaitId(ModeConfigs.i().config.fakePlayerUseVisblePaiting);
+        int paintId = paintingDB.randomPaintId(ModeConfigs.i().config.fakePlayerUseVisblePaiting);
 
         mb.mIdx = evolutionTree.getIndex(ms);
         mb.paintId = paintId;
@@ -78,7 +78,7 @@ public class ModelSetuper : MonoBehaviour {
         if (evolutionAnim != null)
             StartCoroutine(flashEvolutionAnim());
         changeHead(ms.turret);
-        chnageBody(ms.body);
+        changeBody(ms.body);
     }
 
     IEnumerator flashEvolutionAnim() {
@@ -112,7 +112,7 @@ public class ModelSetuper : MonoBehaviour {
     }
 
 
-    private void chnageBody(GameObject prefab) {
+    private void changeBody(GameObject prefab) {
         Quaternion localQuaternion = body.transform.localRotation;
         Destroy(this.body);
         GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
@@ -125,9 +125,9 @@ public class ModelSetuper : MonoBehaviour {
     }
 
 
-    private void setMaterials(GameObject go, int paitId) {
+    private void setMaterials(GameObject go, int paintId) {
         MeshRenderer mr = go.GetComponent<MeshRenderer>();
-        Material m = paintingDB.get(paitId);
+        Material m = paintingDB.get(paintId);
         mr.materials = new Material[]{
                     m
                 }

@@ -17,21 +17,21 @@ public class PaintingDB : MonoBehaviour {
     public List<PaintingConfig> configs = new List<PaintingConfig>();
 
 
-    internal Material get(int paitId) {
-        return configs[paitId].material;
+    internal Material get(int paintId) {
+        return configs[paintId].material;
     }
 
     public List<PaintingConfig> list(bool visible) {
-        List<PaintingConfig> piats = new List<PaintingConfig>();
+        List<PaintingConfig> paints = new List<PaintingConfig>();
         foreach (PaintingConfig p in configs) {
             if (p.visible == visible)
-                piats.Add(p);
+                paints.Add(p);
         }
-        return piats;
+        return paints;
     }
 
 
-    internal int randomPaitId(bool visible) {
+    internal int randomPaintId(bool visible) {
         List<PaintingConfig> vp = list(visible);
         return vp[Random.Range(0,vp.Count)].id;
     }

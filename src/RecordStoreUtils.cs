@@ -10,10 +10,10 @@ public class RecordStoreUtils
     private RecordStoreUtils()
     { }
 
-    private static RecordStoreUtils instanc = new RecordStoreUtils();
+    private static RecordStoreUtils instance = new RecordStoreUtils();
 
     /// <summary>
-    /// Raising this requires a matching case in getUpgrage and in loadByVersion.
+    /// Raising this requires a matching case in getUpgrade and in loadByVersion.
     /// </summary>
     public static readonly int SCHEMA_VERSION = 3;
 
@@ -26,7 +26,7 @@ public class RecordStoreUtils
 
     public static Record getRecord()
     {
-        return instanc.load();
+        return instance.load();
     }
 
     public void removeData()
@@ -111,13 +111,13 @@ public class RecordStoreUtils
 
         for (; lastVersion < SCHEMA_VERSION; lastVersion++)
         {
-            Upgrade upgrade = getUpgrage(lastVersion);
+            Upgrade upgrade = getUpgrade(lastVersion);
             rd = upgrade.upgrade(rd);
         }
         return (Record)rd;
     }
 
-    private Upgrade getUpgrage(int version)
+    private Upgrade getUpgrade(int version)
     {
         switch (version)
         {
@@ -188,6 +188,6 @@ public class RecordStoreUtils
 
     public static RecordStoreUtils getInstance()
     {
-        return instanc;
+        return instance;
     }
 }

@@ -139,7 +139,7 @@ public class RemoteTank : RemoteObject {
     }
 
     internal void changeModel(int level) {
-        modelSetuper.chnageFifLevel(level);
+        modelSetuper.changeFitLevel(level);
     }
 
 
