@@ -237,9 +237,9 @@ public class Leaderboard : MonoBehaviour
             var len = list.Count > this.listCount ? this.listCount : list.Count;
             for (int i = 0; i < len; i++)
             {
-                var ic = list[i];
+                var row = list[i];
                 var rv = this.rowViews[i];
-                rv.text = ic.name + " " + ic.score;
+                rv.text = row.name + " " + row.score;
             }
         }
     }

@@ -152,10 +152,10 @@ public class GameManager : MonoBehaviour, SyncHandler
     // Update is called once per frame
     void Update()
     {
-        var fps = Time.smoothDeltaTime;
+        var frameTime = Time.smoothDeltaTime;
 
         //set game not slow then 0.6
-        if (fps * 0.6f < originalFixedTime)
+        if (frameTime * 0.6f < originalFixedTime)
         {
             Time.fixedDeltaTime = originalFixedTime;
         }
@@ -262,9 +262,9 @@ public class GameManager : MonoBehaviour, SyncHandler
 
 
 
-    private void onError(ErrorBundle str)
+    private void onError(ErrorBundle error)
     {
-        Debug.Log("onError=" + str);
+        Debug.Log("onError=" + error);
         localTank.GetComponent<UnitPlayer>().Destroyed();
 
     }

@@ -21,9 +21,9 @@ public class I18nText : MonoBehaviour {
         } else {
             self.text = LanguageIniter.getI18nText(self.text);
         }
-        bool ebl_b = self.enabled;
+        bool wasEnabled = self.enabled;
         self.enabled = false;
         self.enabled = true;
-        self.enabled = ebl_b;
+        self.enabled = wasEnabled;
     }
 }

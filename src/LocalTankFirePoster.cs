@@ -53,10 +53,10 @@ public class LocalTankFirePoster : UnitPlayerFireCB
 
     private void tellPlayerPos(Unit u)
     {
-        RemoteTank item = u.GetComponent<RemoteTank>();
+        RemoteTank remoteTank = u.GetComponent<RemoteTank>();
         TellSyncPosToRemoteTankDto td = new TellSyncPosToRemoteTankDto();
-        td.pos = new Pos(item.transform.position);
-        item.tellLocalObject(td);
+        td.pos = new Pos(remoteTank.transform.position);
+        remoteTank.tellLocalObject(td);
     }
 
     private void postKeepDto(Vector2 cursorPos)

@@ -92,8 +92,8 @@ public class MobileInputer : MonoBehaviour,InputCallbackSeter
                 }
                 // The target is pushed 1000 pixels per unit of deflection. For example, full right
                 // (1,0) from center (540,960) gives (1540,960).
-                var _v = center + v * 1000f;
-                player.FireWeapon(_v);
+                var target = center + v * 1000f;
+                player.FireWeapon(target);
                 if (onFireing != null)
                 {
                     onFireing();
@@ -114,19 +114,19 @@ public class MobileInputer : MonoBehaviour,InputCallbackSeter
     {
         var wpPos = player.getCurrentWeapon().transform.position;
         var playerPos = player.transform.position;
-        var dis = wpPos - playerPos;
+        var direction = wpPos - playerPos;
         // y is zeroed so the cast stays horizontal.
-        dis = new Vector3(dis.x, 0, dis.z);
+        direction = new Vector3(direction.x, 0, direction.z);
         RaycastHit hit;
         var mask = 1 << LayerMask.NameToLayer("AI");
-        if (Physics.SphereCast(playerPos,autoAimRadius, dis, out hit, player.getCurrentWeapon().GetRange()*1.5f,mask))
+        if (Physics.SphereCast(playerPos,autoAimRadius, direction, out hit, player.getCurrentWeapon().GetRange()*1.5f,mask))
         {
 
-            var tar = hit.collider.GetComponent<Unit>();
-            if (tar != null)
+            var target = hit.collider.GetComponent<Unit>();
+            if (target != null)
             {
                 
-                var r = Quaternion.LookRotation(tar.transform.position - player.transform.position, Vector3.up);
+                var r = Quaternion.LookRotation(target.transform.position - player.transform.position, Vector3.up);
                 player.turretObj.rotation = r;
                 return true;
             }

@@ -89,10 +89,10 @@ public class MobileManager : MonoBehaviour
         this.admober.destoryBannerView();
     }
 
-    void OnApplicationPause(bool _bool)
+    void OnApplicationPause(bool paused)
     {
         // In OnlineIO, going to background closes the connection and destroys the local player.
-        if (_bool&&ModeConfigs.i().config.mode == GameMode.OnlineIO)
+        if (paused&&ModeConfigs.i().config.mode == GameMode.OnlineIO)
         {
             GameManager.getInstance().sc.close();
             if (GameControl.GetPlayer() != null)

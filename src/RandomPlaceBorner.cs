@@ -36,12 +36,12 @@ public class RandomPlaceBorner : MonoBehaviour {
 
     internal Transform getNearPoint(Vector3 position) {
         Transform nearPoint = null;
-        float temp = float.MaxValue;
+        float nearestDist = float.MaxValue;
         foreach (Transform p in points) {
             float f = Vector3.Distance(p.position, position);
-            if (f < temp) {
+            if (f < nearestDist) {
                 nearPoint = p;
-                temp = f;
+                nearestDist = f;
             }
         }
         return nearPoint;
@@ -49,16 +49,16 @@ public class RandomPlaceBorner : MonoBehaviour {
 
 
     internal Transform getFarPoint(Vector3 position) {
-        Transform nearPoint = null;
-        float temp = 0;
+        Transform farPoint = null;
+        float farthestDist = 0;
         foreach (Transform p in points) {
             float f = Vector3.Distance(p.position, position);
-            if (f > temp) {
-                nearPoint = p;
-                temp = f;
+            if (f > farthestDist) {
+                farPoint = p;
+                farthestDist = f;
             }
         }
-        return nearPoint;
+        return farPoint;
     }
 
 

@@ -9,29 +9,29 @@ public class Record2UpgradeRecord : Upgrade
 {
     public Object upgrade(Object i)
     {
-        Record r1 = (Record)i;
-        verify(r1);
+        Record r2 = (Record)i;
+        verify(r2);
         return new Record
         {
-            uid = r1.uid,
+            uid = r2.uid,
             version = 3,
-            dataVersion = r1.dataVersion,
-            cloudBinded = r1.cloudBinded,
-            email = r1.email,
-            password = r1.password,
-            mobilePlayTimes = r1.mobilePlayTimes,
-            videoRewardAt = r1.videoRewardAt,
-            expReward = r1.expReward,
-            tankMap = upgradeTanks(r1.tankMap)
+            dataVersion = r2.dataVersion,
+            cloudBinded = r2.cloudBinded,
+            email = r2.email,
+            password = r2.password,
+            mobilePlayTimes = r2.mobilePlayTimes,
+            videoRewardAt = r2.videoRewardAt,
+            expReward = r2.expReward,
+            tankMap = upgradeTanks(r2.tankMap)
         };
     }
 
-    private void verify(Record r1)
+    private void verify(Record r2)
     {
         // Input must carry version 2, which is what the previous upgrade step writes.
-        if (r1.version != 2)
+        if (r2.version != 2)
         {
-            throw new Exception("this in pisible version=" + r1.version);
+            throw new Exception("this in pisible version=" + r2.version);
         }
     }
 
@@ -44,15 +44,15 @@ public class Record2UpgradeRecord : Upgrade
         Dictionary<string, TankRecord> ans = new Dictionary<string, TankRecord>();
         foreach (var key in tankMap.Keys)
         {
-            TankRecord tr1 = tankMap[key];
+            TankRecord tr2 = tankMap[key];
             TankRecord tr = new TankRecord();
-            tr.exp = tr1.exp;
-            tr.id = tr1.id;
-            tr.level = tr1.level;
-            tr.name = tr1.name;
-            tr.paintId = tr1.paintId;
-            tr.seriesId = tr1.seriesId;
-            tr.weaponId = tr1.weaponId;
+            tr.exp = tr2.exp;
+            tr.id = tr2.id;
+            tr.level = tr2.level;
+            tr.name = tr2.name;
+            tr.paintId = tr2.paintId;
+            tr.seriesId = tr2.seriesId;
+            tr.weaponId = tr2.weaponId;
             ans.Add(key, tr);
         }
         return ans;

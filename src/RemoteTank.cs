@@ -199,8 +199,8 @@ public class RemoteTank : RemoteObject {
 
     void moveTank(RemoteData s) {
         MoveDto dto = s.to<MoveDto>();
-        Vector3 lastTime = transform.position;
-        transform.position = dto.pos.toVector3(lastTime.y);
+        Vector3 lastPos = transform.position;
+        transform.position = dto.pos.toVector3(lastPos.y);
         moveBundle = new MoveBundle(dto.direction.toVector2(), dto.boosting);
         repayTimeGap(dto, moveBundle);
         up.stun = false;

@@ -58,8 +58,8 @@ public class SyncDataHandler : XGunService.RestHandler<XGunService.SyncPlayerDat
 		} else if (dto.state == XGunService.SyncPlayerData.State.TOO_OLD) {
 			RecordStoreUtils.getInstance ().setData (dto.uid, dto.data, dto.schemaVersion);
 		} else if (dto.state == XGunService.SyncPlayerData.State.NOT_CREATED) {
-			recordClouder.createData (bbb => {
-				Debug.Log ("refix create data=" + bbb);
+			recordClouder.createData (ok => {
+				Debug.Log ("refix create data=" + ok);
 			});
 		}
 		// Runs without waiting for the update or create started above.

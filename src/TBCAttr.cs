@@ -157,33 +157,33 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
 
     private float getStunTimeDuration(float duration)
     {
-        var taskValue = getValue(AttrType.StunTimeDuration);
+        var points = getValue(AttrType.StunTimeDuration);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Shock Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.01f;
+            currentWeaponSkill = points * 0.01f;
         }
         return duration + currentWeaponSkill;
     }
 
     private float getDamageOverTimeDuration(float duration)
     {
-        var taskValue = getValue(AttrType.DamageOverTimeDuration);
+        var points = getValue(AttrType.DamageOverTimeDuration);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Fire Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.3f;
+            currentWeaponSkill = points * 0.3f;
         }
         return duration + currentWeaponSkill;
     }
 
     private float getDamageOverTimeRestoreHitPoint(float restoreHitPoint)
     {
-        var taskValue = getValue(AttrType.DamageOverTimeRestoreHitPoint);
+        var points = getValue(AttrType.DamageOverTimeRestoreHitPoint);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Fire Cannon"))
         {
-            currentWeaponSkill = taskValue * 1;
+            currentWeaponSkill = points * 1;
         }
         // Subtracts, so each point makes the effect's per-tick hit-point change more negative; for
         // example 3 points on Fire Cannon give restoreHitPoint - 3.
@@ -192,22 +192,22 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
 
     private float getTargetSlowTime(float duration)
     {
-        var taskValue = getValue(AttrType.TargetSlowTime);
+        var points = getValue(AttrType.TargetSlowTime);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Freeze Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.03f;
+            currentWeaponSkill = points * 0.03f;
         }
         return duration + currentWeaponSkill;
     }
 
     private float getTargetSlowMultiply(float multiply)
     {
-        var taskValue = getValue(AttrType.TargetSlowScale);
+        var points = getValue(AttrType.TargetSlowScale);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Freeze Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.01f;
+            currentWeaponSkill = points * 0.01f;
         }
         // A lower multiplier slows the target more; 10 points on Freeze Cannon take 0.1 off.
         return multiply - currentWeaponSkill;
@@ -215,22 +215,22 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
 
     private float getAmplifyDamageEffectDuration(float orgDuration)
     {
-        var taskValue = getValue(AttrType.AmplifyDamageTime);
+        var points = getValue(AttrType.AmplifyDamageTime);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Curse Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         return orgDuration + currentWeaponSkill;
     }
 
     private float getAmplifyDamageMultiply(float multiply)
     {
-        var taskValue = getValue(AttrType.AmplifyDamageScale);
+        var points = getValue(AttrType.AmplifyDamageScale);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Curse Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.01f;
+            currentWeaponSkill = points * 0.01f;
         }
         return multiply + currentWeaponSkill;
     }
@@ -240,7 +240,7 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
     /// </summary>
     private float gethomingScanSize(float h)
     {
-        var taskValue = getValue(AttrType.HomingScanSize);
+        var points = getValue(AttrType.HomingScanSize);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Missile"))
         {
@@ -251,11 +251,11 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
 
     private float getAoeRadius(float aoeRadius)
     {
-        var taskValue = getValue(AttrType.AoeRadius);
+        var points = getValue(AttrType.AoeRadius);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Shock Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         return aoeRadius + currentWeaponSkill;
     }
@@ -265,8 +265,8 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
     /// </summary>
     public float getSpreadAngle(float spreadAngle)
     {
-        var taskValue = getValue(AttrType.SpreadAngle);
-        float currentWeaponSkill = Mathf.Pow(2, taskValue);
+        var points = getValue(AttrType.SpreadAngle);
+        float currentWeaponSkill = Mathf.Pow(2, points);
         return spreadAngle + currentWeaponSkill;
     }
 
@@ -276,27 +276,27 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
     /// </summary>
     public float getReloadDuration(float rd)
     {
-        var taskValue = getValue(AttrType.ReloadDuration);
+        var points = getValue(AttrType.ReloadDuration);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Missile"))
         {
-            currentWeaponSkill = taskValue * 0.05f;
+            currentWeaponSkill = points * 0.05f;
         }
         else if (getCurrentWeaponName().Equals("Snipe Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.025f;
+            currentWeaponSkill = points * 0.025f;
         }
         else if (getCurrentWeaponName().Equals("Machine Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.05f;
+            currentWeaponSkill = points * 0.05f;
         }
         else if (getCurrentWeaponName().Equals("Beam Laser"))
         {
-            currentWeaponSkill = taskValue * 0.025f;
+            currentWeaponSkill = points * 0.025f;
         }
         else if (getCurrentWeaponName().Equals("Fire Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.05f;
+            currentWeaponSkill = points * 0.05f;
         }
         return rd - currentWeaponSkill;
     }
@@ -306,62 +306,62 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
     /// </summary>
     public float getCoolDown(float cd)
     {
-        var taskValue = getValue(AttrType.CoolDown);
+        var points = getValue(AttrType.CoolDown);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Machine Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.01f;
+            currentWeaponSkill = points * 0.01f;
         }
         else if (getCurrentWeaponName().Equals("Shot Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.025f;
+            currentWeaponSkill = points * 0.025f;
         }
         else if (getCurrentWeaponName().Equals("Shock Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.025f;
+            currentWeaponSkill = points * 0.025f;
         }
         else if (getCurrentWeaponName().Equals("Snipe Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.025f;
+            currentWeaponSkill = points * 0.025f;
         }
         return cd - currentWeaponSkill;
     }
 
     private float getCritMultiplier(float critMultiplier)
     {
-        var taskValue = getValue(AttrType.CritMultiplier);
+        var points = getValue(AttrType.CritMultiplier);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Machine Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.045f;
+            currentWeaponSkill = points * 0.045f;
         }
         else if (getCurrentWeaponName().Equals("Shot Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.06f;
+            currentWeaponSkill = points * 0.06f;
         }
         else if (getCurrentWeaponName().Equals("Missile"))
         {
-            currentWeaponSkill = taskValue * 0.02f;
+            currentWeaponSkill = points * 0.02f;
         }
         else if (getCurrentWeaponName().Equals("Snipe Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.045f;
+            currentWeaponSkill = points * 0.045f;
         }
         else if (getCurrentWeaponName().Equals("Shock Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.045f;
+            currentWeaponSkill = points * 0.045f;
         }
         else if (getCurrentWeaponName().Equals("Freeze Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.045f;
+            currentWeaponSkill = points * 0.045f;
         }
         else if (getCurrentWeaponName().Equals("Beam Laser"))
         {
-            currentWeaponSkill = taskValue * 0.045f;
+            currentWeaponSkill = points * 0.045f;
         }
         else if (getCurrentWeaponName().Equals("Curse Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.045f;
+            currentWeaponSkill = points * 0.045f;
         }
         return critMultiplier + currentWeaponSkill;
 
@@ -369,131 +369,131 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
 
     private float getCritChance(float critChance)
     {
-        var taskValue = getValue(AttrType.CritChance);
+        var points = getValue(AttrType.CritChance);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Machine Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.005f;
+            currentWeaponSkill = points * 0.005f;
         }
         else if (getCurrentWeaponName().Equals("Shot Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.006f;
+            currentWeaponSkill = points * 0.006f;
         }
         else if (getCurrentWeaponName().Equals("Missile"))
         {
-            currentWeaponSkill = taskValue * 0.005f;
+            currentWeaponSkill = points * 0.005f;
         }
         else if (getCurrentWeaponName().Equals("Snipe Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.005f;
+            currentWeaponSkill = points * 0.005f;
         }
         else if (getCurrentWeaponName().Equals("Shock Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.005f;
+            currentWeaponSkill = points * 0.005f;
         }
         else if (getCurrentWeaponName().Equals("Freeze Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.005f;
+            currentWeaponSkill = points * 0.005f;
         }
         else if (getCurrentWeaponName().Equals("Beam Laser"))
         {
-            currentWeaponSkill = taskValue * 0.005f;
+            currentWeaponSkill = points * 0.005f;
         }
         else if (getCurrentWeaponName().Equals("Curse Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.005f;
+            currentWeaponSkill = points * 0.005f;
         }
         return critChance + currentWeaponSkill;
     }
 
     public int getAmmoCap(int ac)
     {
-        var taskValue = getValue(AttrType.AmmoCap);
+        var points = getValue(AttrType.AmmoCap);
         int currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Snipe Cannon"))
         {
-            currentWeaponSkill = taskValue * 2;
+            currentWeaponSkill = points * 2;
         }
         else if (getCurrentWeaponName().Equals("Beam Laser"))
         {
-            currentWeaponSkill = taskValue * 10;
+            currentWeaponSkill = points * 10;
         }
         return ac + currentWeaponSkill;
     }
 
     public int getClipSize(int cs)
     {
-        var taskValue = getValue(AttrType.ClipSize);
+        var points = getValue(AttrType.ClipSize);
         int currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Machine Cannon"))
         {
-            currentWeaponSkill = taskValue * 1;
+            currentWeaponSkill = points * 1;
         }
         else if (getCurrentWeaponName().Equals("Shot Cannon"))
         {
-            currentWeaponSkill = taskValue * 1;
+            currentWeaponSkill = points * 1;
         }
         else if (getCurrentWeaponName().Equals("Fire Cannon"))
         {
-            currentWeaponSkill = taskValue * 1;
+            currentWeaponSkill = points * 1;
         }
         else if (getCurrentWeaponName().Equals("Beam Laser"))
         {
-            currentWeaponSkill = taskValue * 1;
+            currentWeaponSkill = points * 1;
         }
         return cs + currentWeaponSkill;
     }
 
     private float onShootRange(float orgRange)
     {
-        var taskValue = getValue(AttrType.Range);
+        var points = getValue(AttrType.Range);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Machine Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         else if (getCurrentWeaponName().Equals("Shot Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         else if (getCurrentWeaponName().Equals("Missile"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         else if (getCurrentWeaponName().Equals("Snipe Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.2f;
+            currentWeaponSkill = points * 0.2f;
         }
         else if (getCurrentWeaponName().Equals("Shock Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         else if (getCurrentWeaponName().Equals("Fire Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         else if (getCurrentWeaponName().Equals("Beam Laser"))
         {
-            currentWeaponSkill = taskValue * 0.05f;
+            currentWeaponSkill = points * 0.05f;
         }
         else if (getCurrentWeaponName().Equals("Curse Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         else if (getCurrentWeaponName().Equals("Freeze Cannon"))
         {
-            currentWeaponSkill = taskValue * 0.1f;
+            currentWeaponSkill = points * 0.1f;
         }
         return orgRange + currentWeaponSkill;
     }
 
     private int onShootSpread(int orgS)
     {
-        var taskValue = getValue(AttrType.Spread);
+        var points = getValue(AttrType.Spread);
         int currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Freeze Cannon"))
         {
-            currentWeaponSkill = taskValue * 2;
+            currentWeaponSkill = points * 2;
         }
         return orgS + currentWeaponSkill;
     }
@@ -503,15 +503,15 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
     /// </summary>
     private float getDamageMinMax(float damageMinOrMax)
     {
-        var taskValue = getValue(AttrType.Damage);
+        var points = getValue(AttrType.Damage);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Machine Cannon"))
         {
-            currentWeaponSkill = taskValue * 1;
+            currentWeaponSkill = points * 1;
         }
         else if (getCurrentWeaponName().Equals("Shot Cannon"))
         {
-            currentWeaponSkill = taskValue * 3;
+            currentWeaponSkill = points * 3;
         }
         else if (getCurrentWeaponName().Equals("Missile"))
         {
@@ -520,27 +520,27 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
             // missile falls as more missiles are fired.
             var spreadValue = getValue(AttrType.SpreadContinuou) + 1;
             var firstSecondRate = (0.5f * spreadValue + 1) / spreadValue;
-            currentWeaponSkill = taskValue * 2 * firstSecondRate;
+            currentWeaponSkill = points * 2 * firstSecondRate;
         }
         else if (getCurrentWeaponName().Equals("Snipe Cannon"))
         {
-            currentWeaponSkill = taskValue * 10;
+            currentWeaponSkill = points * 10;
         }
         else if (getCurrentWeaponName().Equals("Shock Cannon"))
         {
-            currentWeaponSkill = taskValue * 2;
+            currentWeaponSkill = points * 2;
         }
         else if (getCurrentWeaponName().Equals("Freeze Cannon"))
         {
-            currentWeaponSkill = taskValue * 5;
+            currentWeaponSkill = points * 5;
         }
         else if (getCurrentWeaponName().Equals("Beam Laser"))
         {
-            currentWeaponSkill = taskValue * 1;
+            currentWeaponSkill = points * 1;
         }
         else if (getCurrentWeaponName().Equals("Curse Cannon"))
         {
-            currentWeaponSkill = taskValue * 1;
+            currentWeaponSkill = points * 1;
         }
         
         return damageMinOrMax + currentWeaponSkill;
@@ -594,10 +594,10 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
     /// </summary>
     private int onShootPointCountFunc(int i)
     {
-        var taskValue = getValue(AttrType.SpreadContinuou);
+        var points = getValue(AttrType.SpreadContinuou);
         if (getCurrentWeaponName().Equals("Missile"))
         {
-            float r = taskValue * 16;
+            float r = points * 16;
             int s = (int)Mathf.Floor(UnityEngine.Random.Range(0, r) / 100f);
             return i - 3 + s;
         }
@@ -650,24 +650,24 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
     }
 
     /// <summary>
-    /// Def slows movement, but taskValue/20 is integer division, so it counts only in whole steps
+    /// Def slows movement, but points/20 is integer division, so it counts only in whole steps
     /// of 20 points; 25 points take off 1. Snipe Cannon ignores Def.
     /// </summary>
     private float calcMoveSpeed(int value)
     {
-        var taskValue = getValue(AttrType.Def);
+        var points = getValue(AttrType.Def);
         float currentWeaponSkill = 0;
         if (getCurrentWeaponName().Equals("Machine Cannon"))
         {
-            currentWeaponSkill = value * 0.1f - taskValue / 20;
+            currentWeaponSkill = value * 0.1f - points / 20;
         }
         else if (getCurrentWeaponName().Equals("Shot Cannon"))
         {
-            currentWeaponSkill = value * 0.1f - taskValue / 20;
+            currentWeaponSkill = value * 0.1f - points / 20;
         }
         else if (getCurrentWeaponName().Equals("Missile"))
         {
-            currentWeaponSkill = value * 0.1f - taskValue / 20;
+            currentWeaponSkill = value * 0.1f - points / 20;
         }
         else if (getCurrentWeaponName().Equals("Snipe Cannon"))
         {
@@ -675,23 +675,23 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
         }
         else if (getCurrentWeaponName().Equals("Shock Cannon"))
         {
-            currentWeaponSkill = value * 0.1f - taskValue / 20;
+            currentWeaponSkill = value * 0.1f - points / 20;
         }
         else if (getCurrentWeaponName().Equals("Freeze Cannon"))
         {
-            currentWeaponSkill = value * 0.1f - taskValue / 20;
+            currentWeaponSkill = value * 0.1f - points / 20;
         }
         else if (getCurrentWeaponName().Equals("Fire Cannon"))
         {
-            currentWeaponSkill = value * 0.1f - taskValue / 20;
+            currentWeaponSkill = value * 0.1f - points / 20;
         }
         else if (getCurrentWeaponName().Equals("Beam Laser"))
         {
-            currentWeaponSkill = value * 0.1f - taskValue / 20;
+            currentWeaponSkill = value * 0.1f - points / 20;
         }
         else if (getCurrentWeaponName().Equals("Curse Cannon"))
         {
-            currentWeaponSkill = value * 0.1f - taskValue / 20;
+            currentWeaponSkill = value * 0.1f - points / 20;
         }
         return currentWeaponSkill;
     }
