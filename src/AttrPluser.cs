@@ -126,7 +126,7 @@ public class AttrPluser : MonoBehaviour
 	private void addButtons(int v){
 		for( int i=0;i<v;i++ ){
 
-			AttrPlusButton pb=Instantiate(plusButtonPrefab,Vector3.zero,Quaternion.identity) as AttrPlusButton;
+			AttrPlusButton pb=Instantiate(plusButtonPrefab,Vector3.zero,Quaternion.identity);
 			// Parented to the grid so the layout places it; scale is reset after parenting.
 			pb.transform.parent=gridLayout.transform;
 			pb.transform.localScale=new Vector3(1f,1f,1f);

@@ -566,8 +566,7 @@ public class NameInputFilter : MonoBehaviour
     public void onValueChange()
     {
         // The ASCII round trip turns every non-ASCII character into '?'.
-        var result = System.Text.Encoding.ASCII.GetString(System.Text.Encoding.ASCII.GetBytes(this.input.text));
-        this.input.text = result;
+        this.input.text = System.Text.Encoding.ASCII.GetString(System.Text.Encoding.ASCII.GetBytes(this.input.text));
     }
 }
 

@@ -156,7 +156,7 @@ public class EffectShower:MonoBehaviour
 		public void createEffect(MonoBehaviour mb){
 			this.mb=mb;
 
-			np=Instantiate(t,Vector3.zero,Quaternion.identity) as Transform;
+			np=Instantiate(t,Vector3.zero,Quaternion.identity);
 			np.parent=mb.transform;
 			np.localPosition=Vector3.zero;
 			_workRunner=run();

@@ -152,8 +152,7 @@ public class LocalTank : LocalObject
         Debug.Log("onFireWeapon=" + v);
         FireWeaponDto fw = new FireWeaponDto();
         fw.cursorPos = new Pos(v);
-        QuaternionDto tr = new QuaternionDto(up.turretObj.rotation);
-        fw.rotation = tr;
+        fw.rotation = new QuaternionDto(up.turretObj.rotation);
         post(fw);
     }
 

@@ -63,8 +63,7 @@ public class LocalTankFirePoster : UnitPlayerFireCB
     {
         postDto = new FireWeaponDto();
         postDto.cursorPos = new Pos(cursorPos);
-        QuaternionDto tr = new QuaternionDto(tank.up.turretObj.rotation);
-        postDto.rotation = tr;
+        postDto.rotation = new QuaternionDto(tank.up.turretObj.rotation);
         tank.post(postDto);
     }
 

@@ -41,8 +41,7 @@ public class LocalTankMovePoster
         MoveDto md = new MoveDto();
         md.direction = new Pos(m.direction);
         md.boosting = m.boosting;
-        var pos = new Pos(tank.transform.position);
-        md.pos = pos;
+        md.pos = new Pos(tank.transform.position);
         // Includes the server time so receivers can place the move in time.
         md.serverTime = tank.api.getCurrentServerTime();
         tank.post(md);

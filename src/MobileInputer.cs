@@ -86,10 +86,7 @@ public class MobileInputer : MonoBehaviour,InputCallbackSeter
             {
                 player.AimTurretDPad(v);
                 // autoAim runs after AimTurretDPad, so a hit overrides the stick rotation.
-                if (!autoAim())
-                {
-                    
-                }
+                autoAim();
                 // The target is pushed 1000 pixels per unit of deflection. For example, full right
                 // (1,0) from center (540,960) gives (1540,960).
                 var target = center + v * 1000f;

@@ -57,10 +57,9 @@ public class ModelSetuper : MonoBehaviour {
     public ModelBundle getRandom() {
         ModelBundle mb = new ModelBundle();
         ModelSet ms = evolutionTree.random();
-        int paintId = paintingDB.randomPaintId(ModeConfigs.i().config.fakePlayerUseVisblePaiting);
 
         mb.mIdx = evolutionTree.getIndex(ms);
-        mb.paintId = paintId;
+        mb.paintId = paintingDB.randomPaintId(ModeConfigs.i().config.fakePlayerUseVisblePaiting);
         return mb;
     }
 
@@ -82,7 +81,7 @@ public class ModelSetuper : MonoBehaviour {
     }
 
     IEnumerator flashEvolutionAnim() {
-        Transform nt = Instantiate(evolutionAnim, Vector3.zero, Quaternion.identity) as Transform;
+        Transform nt = Instantiate(evolutionAnim, Vector3.zero, Quaternion.identity);
         nt.parent = transform;
         nt.localPosition = new Vector3(0, 1, 0);
         yield return new WaitForSeconds(1.3f);
@@ -99,8 +98,7 @@ public class ModelSetuper : MonoBehaviour {
 
         Quaternion localQuaternion = head.transform.localRotation;
         Destroy(this.head);
-        GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
-        head = go;
+        head = Instantiate(prefab, Vector3.zero, Quaternion.identity);
         head.transform.parent = oldHeadParent;
         head.transform.localPosition = new Vector3(0, prefab.transform.position.y, 0);
         head.transform.localRotation = localQuaternion;
@@ -115,8 +113,7 @@ public class ModelSetuper : MonoBehaviour {
     private void changeBody(GameObject prefab) {
         Quaternion localQuaternion = body.transform.localRotation;
         Destroy(this.body);
-        GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
-        body = go;
+        body = Instantiate(prefab, Vector3.zero, Quaternion.identity);
         body.transform.parent = this.transform;
         body.transform.localPosition = new Vector3(0, prefab.transform.position.y, 0);
         body.transform.localRotation = localQuaternion;

@@ -63,7 +63,6 @@ public class ModeTabset:Tabset
     /// </summary>
     void onModeSelect(Tab t)
     {
-        var t1 = (ModeTab)t;
-        modeLoader.changeMode(t1.mode);
+        modeLoader.changeMode(((ModeTab)t).mode);
     }
 }

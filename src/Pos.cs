@@ -30,8 +30,7 @@ public class Pos
 	/// <returns>The vector2.</returns>
 	public Vector2 toVector2 ()
 	{
-		Vector2 v = new Vector2 (this.x, this.y);
-		return v;
+		return new Vector2 (this.x, this.y);
 	}
 
 
@@ -43,7 +42,6 @@ public class Pos
 	public Vector3 toVector3 (float org3dY = 0)
 	{//Y is unchange
 		// Height comes from the caller, so (3, 5) with org3dY 1 gives (3, 1, 5).
-		Vector3 v = new Vector3 (this.x, org3dY, this.y);
-		return v;
+		return new Vector3 (this.x, org3dY, this.y);
 	}
 }

@@ -34,8 +34,7 @@ public class PosDto:RFNEet.RemoteData
 	/// <returns>The vector2.</returns>
 	public Vector2 toVector2 ()
 	{
-		Vector2 v = new Vector2 (this.x, this.y);
-		return v;
+		return new Vector2 (this.x, this.y);
 	}
 
 
@@ -47,7 +46,6 @@ public class PosDto:RFNEet.RemoteData
 	public Vector3 toVector3 (float org3dY)
 	{
 		//Y is unchange
-		Vector3 v = new Vector3 (this.x, org3dY, this.y);
-		return v;
+		return new Vector3 (this.x, org3dY, this.y);
 	}
 }

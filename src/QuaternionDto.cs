@@ -19,7 +19,6 @@ public class QuaternionDto
 	public Quaternion toQuaternion ()
 	{
 		// Unity's constructor takes x, y, z, w, so w goes last here.
-		Quaternion q = new Quaternion (this.x, this.y, this.z, this.w);
-		return q;
+		return new Quaternion (this.x, this.y, this.z, this.w);
 	}
 }

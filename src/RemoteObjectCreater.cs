@@ -34,7 +34,6 @@ public class RemoteObjectCreater : MonoBehaviour
         try
         {
             Tag tag = TagF.parse(rd.tag);
-            RemoteObject ans = null;
             if (tag == Tag.NewTank)
             {
                 return createTank(rd);
@@ -51,7 +50,7 @@ public class RemoteObjectCreater : MonoBehaviour
             {
                 return createFakeAi(rd);
             }
-            return ans;
+            return null;
         }
         catch (Exception e)
         {
@@ -79,8 +78,7 @@ public class RemoteObjectCreater : MonoBehaviour
         fpi.score = da.score;
         fpi.vector3 = da.pos.toVector3();
         fpi.weaponId = da.wid;
-        var ans = fakePlayerSpawer.createFake(fpi, GameManager.getInstance().status == GameStatus.Playing);
-        return ans;
+        return fakePlayerSpawer.createFake(fpi, GameManager.getInstance().status == GameStatus.Playing);
     }
 
     /// <summary>

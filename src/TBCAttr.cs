@@ -752,7 +752,7 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
     /// A default ValueFilter is All, which adds the weapon's initial value, the user's points and
     /// external bonuses; JustUserPlus gives only the user's points.
     /// </summary>
-    public int getValue(AttrType at, ValueFilter vf = new ValueFilter())
+    public int getValue(AttrType at, ValueFilter vf = ValueFilter.All)
     {
         int val = 0;
         if (vf == ValueFilter.All)
@@ -847,7 +847,7 @@ public class TBCAttr : MonoBehaviour, WeaponHandler
         var wName = player.getCurrentWeapon().weaponName;
         foreach (var w in weaponInitAttrs)
         {
-            if (wName.Equals(w.name) == true)
+            if (wName.Equals(w.name))
             {
                 injectAttrMap(w);
                 return w;
