@@ -1,5 +1,5 @@
 // Does Unity's part for the game: loads the scene, runs frames in real time (30 a second) and takes
-// the typed commands of DESIGN.md's table. Tests drive it the same way: start(), run(command), frame().
+// the typed commands the README lists. Tests drive it the same way: start(), run(command), frame().
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -12,7 +12,7 @@ using UnityEngine;
 public class URestApi : MonoBehaviour
 {
     public string host = "127.0.0.1";
-    public int port = 8787;
+    public int port = Constant.SERVER_BATEL_PORT;
     private static readonly HttpClient client = new HttpClient();
 
     public void postJson(string path, object body, Action<string> ok, Action<string, HTTPRequestStates, HTTPResponse> error)

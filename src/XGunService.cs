@@ -11,7 +11,7 @@ public class XGunService
 {
 	private static XGunService instance;
 	public string host = "127.0.0.1";
-	public int port = 8787;
+	public int port = Constant.SERVER_BATEL_PORT;
 	private string token;
 	private URestApi rest;
 

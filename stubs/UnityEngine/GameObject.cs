@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 2): GameObject, Component and Behaviour — components,
+// Stand-in for the Unity engine: GameObject, Component and Behaviour — components,
 // activation, waking (Awake/OnEnable) and SendMessage.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 6): Vector2, Vector3, Quaternion (Unity's left-handed
+// Stand-in for the Unity engine: Vector2, Vector3, Quaternion (Unity's left-handed
 // conventions, Euler order Z, X, Y), Mathf, Random, Color and Rect.
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 3): MonoBehaviour — lifecycle messages found by name,
+// Stand-in for the Unity engine: MonoBehaviour — lifecycle messages found by name,
 // coroutines (yield null, WaitForSeconds, nested enumerators and coroutines) and Invoke.
 using System;
 using System.Collections;

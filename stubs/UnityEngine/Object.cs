@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 1): Object — the fake null of destroyed objects, Instantiate
+// Stand-in for the Unity engine: Object — the fake null of destroyed objects, Instantiate
 // (deep clone of a hierarchy with its serialized values), Destroy and FindObjectOfType.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 8): the camera (a top-down view, world x, z to screen x, y),
+// Stand-in for the Unity engine: the camera (a top-down view, world x, z to screen x, y),
 // colliders with SphereCast, layers, renderers and the art assets (blank placeholders).
 using System;
 using System.Linq;

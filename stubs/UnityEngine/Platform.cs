@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 7): the device — log lines, Application, Screen, Cursor,
+// Stand-in for the Unity engine: the device — log lines, Application, Screen, Cursor,
 // Input set by the host, PlayerPrefs in a JSON file, Resources from JSON files, Android calls,
 // Analytics and the Unity Ads service.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 5): the player loop that the host drives — scenes built by
+// Stand-in for the Unity engine: the player loop that the host drives — scenes built by
 // registered builders, frames (FixedUpdate, Update, coroutines, Invoke, LateUpdate, destroys), the
 // main-thread SynchronizationContext — and Time and SceneManager.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 4): Transform (local position, rotation and scale under a
+// Stand-in for the Unity engine: Transform (local position, rotation and scale under a
 // parent, world values through the parent chain, children) and RectTransform.
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 9): the UI components, which hold their values (nothing is
+// Stand-in for the Unity engine: the UI components, which hold their values (nothing is
 // drawn), UnityEvent and the event-system data.
 using System;
 using System.Collections.Generic;
