@@ -1,5 +1,4 @@
 using UnityEngine;
-using GUIAnimator;
 
 public class Constant
 {

@@ -11,8 +11,3 @@ public class GUIAnimSystem
         Self, SelfAndChildren, Both
     }
 }
-
-// The game names this namespace in a using line; it holds nothing the game uses.
-namespace GUIAnimator
-{
-}
