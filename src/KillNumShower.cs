@@ -50,10 +50,8 @@ public class KillNumShower : MonoBehaviour
 
     public void setTimeLeft(float t)
     {
-        var now = Time.time;
         // Back-dates lastKillAt so that exactly t seconds of the window remain.
-        var totl = now - Constant.CONTINUOUS_KILL_TIME;
-        this.lastKillAt = totl + t;
+        this.lastKillAt = Time.time - Constant.CONTINUOUS_KILL_TIME + t;
     }
 
     internal int kill(string deceased)
