@@ -36,15 +36,7 @@ public class ItemSyncManager : MonoBehaviour
     {
         if (isCreate(u))
         {
-            // Pooled objects may still carry a CommRemoteItem from an earlier use; it is removed
-            // before a fresh one is attached.
-            Destroy(cb.gameObject.GetComponent<CommRemoteItem>());
-            CommRemoteRepo repo = syncCenter.getCommRemoteRepo();
-            CommRemoteItem cria = cb.gameObject.AddComponent<CommRemoteItem>();
-            //node insert
-            cria.init(ID);
-            this.StartCoroutine(delayRemove(cria));
-            repo.create(cria);
+            syncCenter.getCommRemoteRepo().create(attachItem(cb, ID));
             return cb;
         }
         else
@@ -89,7 +81,13 @@ public class ItemSyncManager : MonoBehaviour
     /// </summary>
     internal CommRemoteItem createItem(int iid, Vector3 vector3)
     {
-        Collectible cb = spawer.spawnItem(iid, vector3);
+        return attachItem(spawer.spawnItem(iid, vector3), iid);
+    }
+
+    CommRemoteItem attachItem(Collectible cb, int iid)
+    {
+        // Pooled objects may still carry a CommRemoteItem from an earlier use; it is removed
+        // before a fresh one is attached.
         Destroy(cb.gameObject.GetComponent<CommRemoteItem>());
         CommRemoteItem cria = cb.gameObject.AddComponent<CommRemoteItem>();
         //node insert
